@@ -60,8 +60,7 @@ namespace CyvaVia.Models
         }
 
         /// <summary>
-        /// The layer must not be null: Zoom and the style check read it directly even though other
-        /// lines use null-conditional access.
+        /// A null layer gives a DTO with no layer data and the defaults below.
         /// </summary>
         public LayerDTO(Layer layer, bool isVisibleByDefault = false)
         {
@@ -77,7 +76,7 @@ namespace CyvaVia.Models
             VectorUrl = layer?.VectorUrl;
             FeaturesCollectionId = layer?.FeaturesCollectionId;
             IsVisibleByDefault = isVisibleByDefault;
-            Zoom = layer.Zoom;
+            Zoom = layer?.Zoom;
             MaxZoom = layer?.MaxZoom;
             MinZoom = layer?.MinZoom;
             LabelMaxZoom = layer?.LabelMaxZoom;
@@ -92,7 +91,7 @@ namespace CyvaVia.Models
             MaxZoom = layer?.MaxZoom ?? 6;
             // Style is stored as JSON text; null or empty text leaves LayerStyleProperties null
             // and skips deserializing.
-            if(layer.LayerStyleProperties != null && layer.LayerStyleProperties.Length > 0)
+            if(layer?.LayerStyleProperties != null && layer.LayerStyleProperties.Length > 0)
             {
                 LayerStyleProperties = JsonConvert.DeserializeObject<LayerStyleProperties>(layer.LayerStyleProperties);
             }

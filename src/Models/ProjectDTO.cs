@@ -132,8 +132,7 @@ namespace CyvaVia.Models
                     }
                     else
                     {
-                        // Here a link with a null Layer reaches LayerDTO, which reads the layer
-                        // directly and fails on null.
+                        // Here a link with a null Layer gives a LayerDTO with no layer data.
                         Layers.Add(new LayerDTO(pl.Layer, pl.IsVisibleByDefault ?? false));
                     }
                 }

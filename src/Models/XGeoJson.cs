@@ -135,10 +135,11 @@ public class XFeature
     public XGeometry Geometry { get; set; }
 
     /// <summary>
-    /// Typed object so it can hold the per-feature dictionary of mixed value types.
+    /// Dynamic so callers read and set its members by name; it holds the per-feature dictionary
+    /// of mixed value types, or the JObject read from GeoJSON text.
     /// </summary>
     [JsonProperty("properties")]
-    public object Properties { get; set; }
+    public dynamic Properties { get; set; }
 }
 
 public class XGeometry

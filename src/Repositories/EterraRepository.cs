@@ -30,7 +30,7 @@ namespace CyvaVia.Repositories
         {
             try
             {
-                GISUATCofigDTO uat = await _unitRepository.GetConfigUat(unitId);
+                GISUATCofigDTO uat = await _unitRepository.GetConfigUat(unitId, null, isInternal: true);
                 // Refresh only when at least two whole days have passed, because TimeSpan.Days
                 // truncates: 47 hours gives Days = 1 and is skipped, 48 hours gives 2 and
                 // refreshes. A missing LastEterraUpdate counts as DateTime.MinValue, so a unit
@@ -85,6 +85,7 @@ namespace CyvaVia.Repositories
                         // The timestamp is set even when no layer matched a group, so the next
                         // refresh still waits the full two days.
                         uat.LastEterraUpdate = DateTime.Now;
+                        _db.GisunitConfigurations.First(x => x.UnitId == unitId).LastEterraUpdate = uat.LastEterraUpdate;
                         _db.Instance.SaveChanges();
                         return uat.LastEterraUpdate ?? DateTime.MinValue;
                     }
@@ -316,9 +317,13 @@ namespace CyvaVia.Repositories
 
 
 
+        /// <summary>
+        /// Looks the land-book PDF up by its number with the unit's stored eterra settings.
+        /// </summary>
         public byte[] GetCFDocument(string cf, int unitId)
         {
-            return null;
+            GISUATCofigDTO uat = _unitRepository.GetConfigUat(unitId, null, isInternal: true).GetAwaiter().GetResult();
+            return DownloadCFPDFBYCadastral(new CF_PDF_ReqDTO { username = uat.UserNameEterra, password = uat.PasswordEterra, county = uat.CountyEterra, uat = uat.UatEterra, cf = cf });
         }
 
 
@@ -329,8 +334,8 @@ namespace CyvaVia.Repositories
         /// </summary>
         public async Task<string> GetGisDataByCF(string cf, int unitId)
         {
-            var config = await _unitRepository.GetConfigUat(unitId);
-            var unit = await _unitRepository.GetUnit(unitId);
+            var config = await _unitRepository.GetConfigUat(unitId, null, isInternal: true);
+            var unit = await _unitRepository.GetUnit(unitId, null);
 
             // Get the API URL from configuration
             string apiUrl = config.PelvavioApiDomainUrl ?? "https://api.gisdata.example";
@@ -381,7 +386,7 @@ namespace CyvaVia.Repositories
         public async Task<byte[]> GetCFDocumentAsync(string IMMOVABLE_ID, string WORKSPACE_ID, int unitId)
         {
 
-            GISUATCofigDTO uat = await _unitRepository.GetConfigUat(unitId);
+            GISUATCofigDTO uat = await _unitRepository.GetConfigUat(unitId, null, isInternal: true);
             VizualizareCFRequest req = new VizualizareCFRequest();
             req.username = uat.UserNameEterra ?? "";
             req.password = uat.PasswordEterra ?? "";
@@ -484,6 +489,9 @@ namespace CyvaVia.Repositories
 
                         });
                     }
+                }
+                if (parcel != null)
+                {
                     var response = s.GetCF(parcel.ImmovableId.ToString(), parcel.WorkspaceId.ToString());
 
 
@@ -636,7 +644,7 @@ namespace CyvaVia.Repositories
 
         public async Task<List<ResponseEteraParcelaDetail>?> GetParcelDetailsAsync(string IMMOVABLE_ID, string WORKSPACE_ID, int unitId)
         {
-            GISUATCofigDTO uat = await _unitRepository.GetConfigUat(unitId);
+            GISUATCofigDTO uat = await _unitRepository.GetConfigUat(unitId, null, isInternal: true);
             // Details are fetched only when the unit has an eterra password configured. Otherwise
             // the method returns null.
             if (uat.PasswordEterra.Length > 0)
@@ -777,7 +785,7 @@ namespace CyvaVia.Repositories
         /// </summary>
         public async Task<ResponseDetail> GetDetailsAsync(List<long> IMMOVABLE_IDs, string WORKSPACE_ID, int unitId)
         {
-            GISUATCofigDTO uat = await _unitRepository.GetConfigUat(unitId);
+            GISUATCofigDTO uat = await _unitRepository.GetConfigUat(unitId, null, isInternal: true);
             VizualizareCFRequest req = new VizualizareCFRequest();
             req.username = uat.UserNameEterra ?? "";
             req.password = uat.PasswordEterra ?? "";

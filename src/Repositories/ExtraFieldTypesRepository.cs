@@ -23,9 +23,9 @@ namespace CyvaVia.Repositories
             IEnumerable<ExtraFieldTypeDTO> extraFieldTypesDTOs = new List<ExtraFieldTypeDTO>();
             var extraFieldTypes = await _db.ExtraFieldTypes.ToListAsync();
 
-            // As with extra fields, paging needs both skip and take non-zero; otherwise all types
-            // are returned. Skip and Take run in memory after every type is loaded.
-            if (skip != 0 && take != 0)
+            // A take above 0 pages; take 0 returns all types. Skip and Take run in memory after
+            // every type is loaded.
+            if (take > 0)
                 extraFieldTypesDTOs = extraFieldTypes.Select(p => new ExtraFieldTypeDTO(p)).Skip(skip).Take(take);
             else
                 extraFieldTypesDTOs = extraFieldTypes.Select(p => new ExtraFieldTypeDTO(p));

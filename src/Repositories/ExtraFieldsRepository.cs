@@ -34,10 +34,9 @@ namespace CyvaVia.Repositories
             var extraFields = await _db.ExtraFields.Include(e => e.EntityType).Include(e => e.LayersExtraFields)
                                                    .Include(e => e.GeometriesExtraFieldsValues).Include(e => e.Type).Where(p => p.UnitId == unitId).ToListAsync();
 
-            // Paging applies only when both skip and take are non-zero; otherwise every field of
-            // the unit is returned, e.g. skip 0, take 10 returns all. Paging runs in memory after
-            // the whole unit's rows are loaded.
-            if (skip != 0 && take != 0)
+            // A take above 0 pages; take 0 returns every field of the unit. Paging runs in memory
+            // after the whole unit's rows are loaded.
+            if (take > 0)
                 extraFieldDTOs = extraFields.Select(p => new ExtraFieldDTO(p)).Skip(skip).Take(take);
             else
                 extraFieldDTOs = extraFields.Select(p => new ExtraFieldDTO(p));
@@ -101,14 +100,12 @@ namespace CyvaVia.Repositories
         }
 
         /// <summary>
-        /// Goes through layer links, so only fields linked to some layer other than layerId in the
-        /// unit are returned. A field with no links never appears, and a field linked to several
-        /// other layers appears once per link.
+        /// The unit's fields that no link attaches to layerId, each once.
         /// </summary>
         public async Task<IEnumerable<ExtraFieldDTO>> GetUnallocatedExtraFieldsAsync(int unitId, int layerId)
         {
-            var unallocatedToLayerExtraFields = await _db.LayersExtraFields.Include(l => l.ExtraField).Where(l => l.LayerId != layerId && l.UnitId == unitId)
-                                                                           .Select(l => l.ExtraField).ToListAsync();
+            var unallocatedToLayerExtraFields = await _db.ExtraFields.Where(e => e.UnitId == unitId && !e.LayersExtraFields.Any(l => l.LayerId == layerId))
+                                                                           .ToListAsync();
             IEnumerable<ExtraFieldDTO> unallocatedExtrsFieldsDTOs = unallocatedToLayerExtraFields.Select(l => new ExtraFieldDTO(l));
             return unallocatedExtrsFieldsDTOs;
         }

@@ -43,10 +43,10 @@ namespace CyvaVia.Repositories
                 .Include(p => p.ExtraField).ThenInclude(e => e.LayersExtraFields)
                 .Where(p => p.UnitId == unitId)
                 .ToListAsync();
-            // Paging applies only when both skip and take are non-zero; skip=0 with take=10
-            // returns every row, not the first ten. Paging runs in memory after the whole unit is
-            // loaded, so skip=20, take=10 still fetches all rows and keeps items 21 to 30.
-            if (skip != 0 && take != 0)
+            // A take above 0 pages; take 0 returns every row. Paging runs in memory after the
+            // whole unit is loaded, so skip=20, take=10 still fetches all rows and keeps items 21
+            // to 30.
+            if (take > 0)
                 geometriesExtraFieldsValueDTOs = geometriesExtraFieldsValues.Select(p => new GeometriesExtraFieldsValueDTO(p)).Skip(skip).Take(take);
             else
                 geometriesExtraFieldsValueDTOs = geometriesExtraFieldsValues.Select(p => new GeometriesExtraFieldsValueDTO(p));

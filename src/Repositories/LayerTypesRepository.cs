@@ -1,7 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
-using PELVAVIODocumentManagementSystem_Backend_Data.Repositories;
-using PELVAVIOAuthService.Data;
 using SELVOLIO_Backend_v2_DB.Models;
 using SELVOLIO_Backend_v2_DB.Models.ContextGeneral;
 using CyvaVia.Interfaces.Repositories;
@@ -30,12 +28,12 @@ namespace CyvaVia.Repositories
             //Bootstrapelés ellenőrzés
             if (layerTypes.Count <= 1)
             {
-                DataInit.INITExtraFieldsTypes(_db, new List<string>());
+                DataInit.INITLayerTypes(_db, new List<string>());
                 layerTypes = await _db.LayerTypes.ToListAsync();
             }
 
 
-            if (skip > 0 && take > 0)
+            if (take > 0)
                 layerTypeDTOs = layerTypes.Select(p => new LayerTypeDTO(p)).Skip(skip).Take(take).ToList();
             else
                 layerTypeDTOs = layerTypes.Select(p => new LayerTypeDTO(p)).ToList();

@@ -1,7 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
-using PELVAVIODocumentManagementSystem_Backend_Data.Repositories;
-using PELVAVIOAuthService.Data;
 using SELVOLIO_Backend_v2_DB.Models;
 using SELVOLIO_Backend_v2_DB.Models.ContextGeneral;
 using CyvaVia.Interfaces.Repositories;

@@ -3,8 +3,6 @@ using System.Dynamic;
 using SELVOLIO_Backend_v2_DB.Models.ContextGeneral;
 using Microsoft.EntityFrameworkCore;
 using CyvaVia.Models;
-using CyvaVia.Common.helpers;
-using static CyvaVia.Helpers.CommonHelper;
 using Newtonsoft.Json.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -94,7 +92,7 @@ namespace CyvaVia.Repositories
                             try
                             {
                                 var nm=ff?.Properties.AREA_VALUE;
-                                nm = Math.Round(Convert.ToDecimal(nm - 1), 2) - 1;
+                                nm = Math.Round(Convert.ToDecimal(nm), 2);
                                 ff.Properties.AREA_VALUE = nm;
                             }
                             catch (Exception ex)

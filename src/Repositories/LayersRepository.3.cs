@@ -16,11 +16,10 @@ namespace CyvaVia.Repositories
                                           .Include(p => p.Type).Include(p => p.GeometryType).Include(p => p.Category).Include(p => p.VectorFormat)
                                           .Include(p => p.LayersExtraFields).ThenInclude(l => l.ExtraField).ThenInclude(l => l.Type)
                                           .ToListAsync();
-            // Paging applies only when both skip and take are nonzero; otherwise every layer of
-            // the unit is returned. Paging runs on the loaded list before sorting, so a page is
-            // taken in load order and only that page is then sorted by descending id.
-            if (skip != 0 && take != 0)
-                layerDTOs = layers.Select(p => new LayerDTO(p,false)).Skip(skip).Take(take);
+            // A take above 0 pages; take 0 returns every layer of the unit. The list is sorted by
+            // descending id before the page is taken.
+            if (take > 0)
+                layerDTOs = layers.Select(p => new LayerDTO(p,false)).OrderByDescending(x => x.Id).Skip(skip).Take(take);
             else
                 layerDTOs = layers.Select(p => new LayerDTO(p, false));
 

@@ -1,20 +1,16 @@
-using DevExpress.XtraRichEdit.Layout;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using System.Data;
 using PELVAVIOAuthService;
-using PELVAVIOAuthService.Repositories;
 using SELVOLIO_Backend_v2_DB.Models.ContextGeneral;
 using CyvaVia.Interfaces.Repositories;
 using CyvaVia.Models;
 
 namespace CyvaVia.Repositories
 {
-    public class LayersRepository : ILayersRepository
+    public partial class LayersRepository : ILayersRepository
     {
-        private readonly IGISV2ApplicationDbContext _db;
-
         async Task<List<LayerDTO>> ILayersRepository.GetLayersUnallocatedToProjectAsync(int projectId, int unitId)
         {
             List<LayerDTO> layerDTOs = new List<LayerDTO>();
@@ -138,12 +134,10 @@ namespace CyvaVia.Repositories
                                     }                                        
                                     break;
                                 case "checkbox":
-                                    // A boolean renders as "True" or "False" while the search
-                                    // value is lowercased to "true" or "false", so the match
-                                    // relies on how the provider renders and compares the boolean
-                                    // text.
+                                    // A boolean renders as "True" or "False", so both sides are
+                                    // lowercased before they are compared.
                                     GeometriesExtraFieldsValue? ddf4 = _db.GeometriesExtraFieldsValues
-                                                                   .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.BooleanValue.ToString() == qp.Value.ToLower())
+                                                                   .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.BooleanValue.ToString().ToLower() == qp.Value.ToLower())
                                                                    .OrderByDescending(v => v.Id)
                                                                    .FirstOrDefault();
                                     if (ddf4 != null)

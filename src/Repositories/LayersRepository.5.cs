@@ -82,11 +82,8 @@ public partial class LayersRepository : ILayersRepository
             // occur.
             Dictionary<int, XFeature> dGeojsonGeometrys = geoJson.Features.Take(1).ToDictionary(x => x.DbId);
             IEnumerable<int> forUpdateIds = dGeojsonGeometrys.Select(x => x.Key);
-            // Only geometries of this layer are matched, even though the collection can hold
-            // geometries of other layers.
-            List<GisGeometry> gForUpdate = featuresCollection.GisGeometries.Where(x =>
-                x.LayoutId == layerId
-            ).ToList().Where(x => forUpdateIds.Contains(x.Id)).ToList();
+            // The collection is the layer's own, so its geometries are matched by id alone.
+            List<GisGeometry> gForUpdate = featuresCollection.GisGeometries.Where(x => forUpdateIds.Contains(x.Id)).ToList();
             gForUpdate.ForEach(g =>
             {
                 idGeometry = AddUpdateGeometry(geoJson, dGeojsonGeometrys[g.Id], layer, geometryTypes, featuresCollection);
@@ -107,14 +104,12 @@ public partial class LayersRepository : ILayersRepository
 
             lGeojsonGeometrysForAdd.ForEach(f =>
             {
-                AddUpdateGeometry(geoJson, f, layer, geometryTypes, featuresCollection);
+                idGeometry = AddUpdateGeometry(geoJson, f, layer, geometryTypes, featuresCollection);
             });
 
             await ((IDbContext)_db).Instance.SaveChangesAsync();
         }
 
-        // Stays 0 when the feature was added rather than updated in the else branch, because that
-        // call's result is not stored.
         return idGeometry;
     }
 

@@ -211,7 +211,6 @@ namespace CyvaVia.Repositories
                     }
                 }
                 extraFieldValue.ExtraFieldId = extraField.Id;
-                var oldFieldType = extraField.TypeId;
                 try
                 {
                     if (value != null)
@@ -283,14 +282,6 @@ namespace CyvaVia.Repositories
                         extraField.TypeId = extraFieldTypes.ContainsKey("textarea") ? extraFieldTypes["textarea"] : 1;
                     }
                     extraFieldValue.StringValue = Convert.ToString(value);
-                }
-
-                if (newField)
-                {
-                    // For a field created in this call, the type goes back to the value read
-                    // before inference, so inference only changes the type of fields that already
-                    // existed.
-                    extraField.TypeId = oldFieldType;
                 }
 
                 // A value found among the rows loaded above is already tracked, so SaveChanges

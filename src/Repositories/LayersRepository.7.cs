@@ -1,4 +1,3 @@
-using DevExpress.XtraRichEdit.Model;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Primitives;
@@ -15,13 +14,7 @@ using System.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
-using PELVAVIODocumentManagementSystem_Backend_Data.Repositories;
-using PELVAVIODocumentManagementSystem_Backend_Service.Interfaces.Services.DocumentManagementSystem;
-using PELVAVIODocumentManagementSystem_Backend_Service.Interfaces.Services.DocumentManagementSystem.Azure;
-using PELVAVIODocumentManagementSystem_Backend_Service.Interfaces.Services.DocumentManagementSystem.Identity;
 using PELVAVIODocumentManagementSystem_Backend_Service.Models.DocumentManageement;
-using PELVAVIODocumentManagementSystem_Backend_Service.Models.GeneralDocumentManageement;
-using PELVAVIODocumentManagementSystem_Backend_Service.Services.DocumentManagementSystem.EntityConnector;
 using SELVOLIO_Backend_v2_DB.Models;
 using SELVOLIO_Backend_v2_DB.Models.ContextGeneral;
 using CyvaVia.Interfaces;
@@ -33,7 +26,7 @@ namespace CyvaVia.Repositories
 {
     public partial class LayersRepository : ILayersRepository
     {
-        public async Task UploadGeometryFileToLayer(IFormCollection formCollection)
+        public async Task UploadFiles(IFormCollection formCollection)
         {
             int unitId;
             int userId;

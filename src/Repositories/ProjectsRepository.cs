@@ -64,7 +64,7 @@ namespace CyvaVia.Repositories
             }
             // When no project matches, the result is an empty ProjectDTO, never null. Callers
             // should check the Id rather than test for null.
-            ProjectDTO? ret = project != null ? new ProjectDTO(project, false) : new ProjectDTO();
+            ProjectDTO? ret = project != null ? new ProjectDTO(project, IsPublicMode) : new ProjectDTO();
             Console.WriteLine($"GetByIdAsync: => id:{ret.Id} name: {ret.Name} "); 
             return ret;
         }
@@ -437,6 +437,7 @@ namespace CyvaVia.Repositories
                 .Include(p => p.Platform)
                 .Include(p => p.Projection)
                 .Include(p => p.ProjectType)
+                .Include(p => p.ProjectsLayers)
                 .FirstOrDefaultAsync(p => p.Id == projectId);
 
             if (existingProject == null)
@@ -444,8 +445,7 @@ namespace CyvaVia.Repositories
                 throw new Exception("Project not found!");
             }
 
-            // This clears the project's link collection and saves. The Include list above does not
-            // name ProjectsLayers.
+            // The links are loaded above, so clearing the collection removes them on save.
             existingProject.ProjectsLayers.Clear();
             await _db.Instance.SaveChangesAsync();
 

@@ -1,4 +1,4 @@
-using DevExpress.Xpo;
+using Microsoft.EntityFrameworkCore;
 using SELVOLIO_Backend_v2_DB.Models.ContextGeneral;
 using CyvaVia.Interfaces.Repositories;
 

@@ -1,15 +1,11 @@
-using DevExpress.Xpo.DB;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using CyvaVia.Data;
 using CyvaVia.Interfaces.Repositories;
 using CyvaVia.Interfaces.Services;
 using CyvaVia.Repositories;
 using Microsoft.Extensions.Options;
-using CyvaVia.CustomExceptions;
-using CyvaVia.Services.RemoteCallServiceProxy;
 
 namespace CyvaVia.Services
 {

@@ -1,11 +1,10 @@
 using Microsoft.EntityFrameworkCore;
 using CyvaVia.Interfaces.Repositories;
 using CyvaVia.Interfaces.Services;
-using CyvaVia.Data;
 using CyvaVia.Models;
 using CyvaVia.Repositories;
 using AncpiGetDataLib.Models;
-using AncpiGetDataLib.ServiceEterra;
+using static AncpiGetDataLib.ServiceEterra;
 
 namespace CyvaVia.Services
 {

@@ -71,7 +71,7 @@ namespace CyvaVia.Services
         }
 
 
-        public async Task<(int? FileId, int? FolderId)> UploadFilesToAzure(List<FormFileLikeDTO> files, int unitId,int userId)
+        public async Task<(int? ErrorCode, int? FileId)> UploadFilesToAzure(List<FormFileLikeDTO> files, int unitId,int userId)
         {
             var categoryId = await GetGisCategoryId(unitId);
             var gisFolderId = await GetGISFolder(unitId, categoryId, userId);

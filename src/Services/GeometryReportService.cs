@@ -2,7 +2,6 @@ using CyvaVia.Interfaces.Repositories;
 using CyvaVia.Interfaces.Services;
 using CyvaVia.Models.Reports;
 using DevExpress.XtraRichEdit;
-using DevExpress.Xpo;
 using System.Text.RegularExpressions;
 
 namespace CyvaVia.Services
@@ -81,7 +80,7 @@ namespace CyvaVia.Services
                         _docServer.Modified = true;
                         _docServer.ExportToPdf(stream);
 
-                        string lastReport = url.Split(".", StringSplitOptions.None)[0] + "Last.docx";
+                        string lastReport = url.Replace(".docx", "Last.docx");
                         if (System.IO.File.Exists(lastReport))
                         {
                             using (System.IO.FileStream fs2 = new System.IO.FileStream(lastReport, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
@@ -102,7 +101,7 @@ namespace CyvaVia.Services
                     _docServer.SaveDocument(docStreamMemory, DevExpress.XtraRichEdit.DocumentFormat.Html);
                     _docServer.Modified = true;
 
-                    string lastReport2 = url.Split(".", StringSplitOptions.None)[0] + "Last.docx";
+                    string lastReport2 = url.Replace(".docx", "Last.docx");
                     var stream2 = new System.IO.MemoryStream();
                     if (System.IO.File.Exists(lastReport2))
                     {

@@ -1,6 +1,5 @@
 using CyvaVia.Interfaces.Repositories;
 using CyvaVia.Interfaces.Services;
-using CyvaVia.Mapping;
 using CyvaVia.Models;
 using Microsoft.AspNetCore.Http;
 using NetTopologySuite.Geometries;

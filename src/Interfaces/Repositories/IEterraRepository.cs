@@ -1,5 +1,5 @@
 using AncpiGetDataLib.Models;
-using AncpiGetDataLib.ServiceEterra;
+using static AncpiGetDataLib.ServiceEterra;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

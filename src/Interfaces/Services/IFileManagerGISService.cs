@@ -11,9 +11,9 @@ namespace CyvaVia.Interfaces.Services
     public interface IFileManagerGISService
     {
         /// <summary>
-        /// The returned unit and user ids are nullable, so callers must handle a missing value.
+        /// Returns the document store's error code and the stored file's id; either may be null.
         /// </summary>
-        Task<(int? unitId, int? userId)> UploadFilesToAzure(List<FormFileLikeDTO> files, int unitId, int userId);
+        Task<(int? ErrorCode, int? FileId)> UploadFilesToAzure(List<FormFileLikeDTO> files, int unitId, int userId);
         Task<FilesFolderListDTO> GetFolderById(int? unitId, int? userId, int fileId);
     }
 }

@@ -1,0 +1,9 @@
+namespace CyvaVia.Interfaces.Services
+{
+    /// <summary>
+    /// The geometries service contract; it declares no members.
+    /// </summary>
+    public interface ITNTGISGeometriesService
+    {
+    }
+}
