@@ -20,7 +20,7 @@ namespace CyvaVia.Repositories
         public async Task<ExtraFieldDTO> GetByIdAsync(int id)
         {
             var extraFieldDTO = await _db.ExtraFields.Include(e => e.EntityType).Include(e => e.LayersExtraFields)
-                                                   .Include(e => e.GeometriesExtraFieldsValues).Include(e => e.Type).Select(e => new ExtraFieldDTO(e)).FirstOrDefaultAsync(x => x.Id == id);
+                                                   .Include(e => e.GeometriesExtraFieldsValues).Include(e => e.Type).Where(e => e.Id == id).Select(e => new ExtraFieldDTO(e)).FirstOrDefaultAsync();
             return extraFieldDTO;
         }
 

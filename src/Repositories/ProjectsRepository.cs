@@ -236,7 +236,7 @@ namespace CyvaVia.Repositories
             existingProject.Location = JsonConvert.SerializeObject(projectDTO.Location);
             existingProject.MaxZoom = projectDTO.MaxZoom;
             existingProject.MinZoom = projectDTO.MinZoom;
-            existingProject.UseLimits = projectDTO.UseLimits;
+            existingProject.ShowSearch = projectDTO.ShowSearch;
 
             // Update or add layers 
             var existingProjectLayers = _db.ProjectsLayers.Where(x => x.ProjectId == projectDTO.Id).ToList();
