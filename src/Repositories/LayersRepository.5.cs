@@ -177,7 +177,8 @@ public partial class LayersRepository : ILayersRepository
             });
 
             // Features are grouped by DbId so duplicate ids do not make ToDictionary throw. Only
-            // the first feature of each group is used.
+            // the first feature of a stored id's group is used; the new features (DbId 0) are all
+            // added below.
             var dGeojsonGeometrys = geoJson.Features.GroupBy(x => x.DbId).ToDictionary(x => x.Key);
             // A feature counts as deleted only when _Deleted is true. A null _Deleted counts as
             // false.
@@ -225,9 +226,9 @@ public partial class LayersRepository : ILayersRepository
                 curentGeometrysIds["deleted"].Add(gfd);
             });
 
-            lGeojsonGeometrysForAdd.ForEach(f =>
+            lGeojsonGeometrysForAdd.SelectMany(g => g.Key > 0 ? g.Take(1) : g).ToList().ForEach(f =>
             {
-                curentGeometrysIds["added"].Add(AddUpdateGeometry(geoJson, f.FirstOrDefault(), layer, geometryTypes, featuresCollection));
+                curentGeometrysIds["added"].Add(AddUpdateGeometry(geoJson, f, layer, geometryTypes, featuresCollection));
             });
 
             // A single save commits the updates, deletes and adds together.

@@ -141,7 +141,7 @@ namespace CyvaVia.Repositories
 
                 // The "##UNDEFINED##" marker skips the property, leaving any stored value
                 // untouched.
-                if (p.Value == "##UNDEFINED##")
+                if (Equals(value, "##UNDEFINED##"))
                 {
                     continue;
                 }
