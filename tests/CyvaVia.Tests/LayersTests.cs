@@ -179,6 +179,7 @@ namespace CyvaVia.Tests
 
             await fields.DeleteAsync(a.Id);
             Assert.Equal(new[] { "b2", "c" }, (await fields.GetAllByUnitIdAsync(0)).Select(f => f.Name));
+            Assert.Null(await fields.GetByIdAsync(a.Id));
             await Assert.ThrowsAnyAsync<Exception>(() => fields.DeleteAsync(a.Id));
         }
 

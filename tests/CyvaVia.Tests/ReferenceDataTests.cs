@@ -123,33 +123,6 @@ namespace CyvaVia.Tests
         }
 
         [Fact]
-        public async Task Extra_fields_round_trip()
-        {
-            using var host = new TestHost();
-            var s = host.Get<IExtraFieldsService>();
-            int text = host.Db.ExtraFieldTypes.Single(x => x.DataType == "text").Id;
-            int number = host.Db.ExtraFieldTypes.Single(x => x.DataType == "number").Id;
-            var field = await s.CreateAsync(new ExtraFieldDTO { UnitId = 3, Name = "owner", TypeId = text });
-            host.Db.ChangeTracker.Clear();
-
-            var read = await s.GetByIdAsync(field.Id);
-            Assert.Equal("owner", read.Name);
-            Assert.Equal("text", read.Type.DataType);
-
-            field.Name = "area";
-            field.TypeId = number;
-            await s.UpdateAsync(field);
-            var listed = Assert.Single(await s.GetAllByUnitIdAsync(3));
-            Assert.Equal(("area", "number"), (listed.Name, listed.Type.DataType));
-            Assert.Empty(await s.GetAllByUnitIdAsync(4));
-
-            await s.DeleteAsync(field.Id);
-            Assert.Empty(await s.GetAllByUnitIdAsync(3));
-            Assert.Null(await s.GetByIdAsync(field.Id));
-            await Assert.ThrowsAnyAsync<Exception>(() => s.DeleteAsync(field.Id));
-        }
-
-        [Fact]
         public async Task Extra_field_values_round_trip()
         {
             using var host = new TestHost();
