@@ -146,8 +146,8 @@ namespace CyvaVia.Repositories
                         }
 
                     var vprop = f.Properties;
-                    vprop.VectorName = l.Name;
-                    vprop.VectorType = l.Type.Name;
+                    vprop.VectorName = l?.Name;
+                    vprop.VectorType = l?.Type?.Name;
                     vprop.VectorCategory = l?.Category?.Name;
 
                     if (f.Id == 0)
@@ -297,7 +297,7 @@ namespace CyvaVia.Repositories
                 });
 
                     // LayerId is set only when there are features to label.
-                    xjson.LayerId = l.Id;
+                    xjson.LayerId = l?.Id ?? 0;
             }
             // Deserializing null or empty text can give null, so an empty result is returned
             // instead of null.

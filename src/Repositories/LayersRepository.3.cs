@@ -250,7 +250,7 @@ namespace CyvaVia.Repositories
         {
             // All dependents are loaded so they can be removed explicitly in the same save as the
             // layer.
-            var layer = await _db.Layers.Include(p=> p.ProjectsLayers).Include(l => l.LayersExtraFields).ThenInclude(lEf => lEf.ExtraField).Include(l => l.GeometriesExtraFieldsValues).Include(l => l.FeaturesCollection).ThenInclude(l => l.GisGeometries).FirstOrDefaultAsync(p => p.Id == id);
+            var layer = await _db.Layers.Include(p=> p.ProjectsLayers).Include(l => l.LayersExtraFields).ThenInclude(lEf => lEf.ExtraField).Include(l => l.GeometriesExtraFieldsValues).Include(l => l.FeaturesCollection).ThenInclude(l => l.GisGeometries).ThenInclude(g => g.GeometriesExtraFieldsValues).FirstOrDefaultAsync(p => p.Id == id);
 
             if (layer is null)
             {
@@ -271,6 +271,8 @@ namespace CyvaVia.Repositories
             {
                 foreach (var feature in layer.FeaturesCollection.GisGeometries)
                 {
+                    // A value can point at the geometry without pointing at the layer.
+                    _db.GeometriesExtraFieldsValues.RemoveRange(feature.GeometriesExtraFieldsValues);
                     _db.GisGeometries.Remove(feature);
                 }
                 // The collection is removed after its geometries so no geometry is left pointing

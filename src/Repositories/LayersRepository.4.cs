@@ -103,7 +103,7 @@ namespace CyvaVia.Repositories
                                     // search key, even when several geometries hold the same
                                     // value.
                                     GeometriesExtraFieldsValue? ddf1 = _db.GeometriesExtraFieldsValues
-                                                                       .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.NumberValue.ToString() == qp.Value.ToLower())
+                                                                       .Where(v => v.LayerId == layerId && v.ExtraFieldId == ef.Value.ExtraField.Id && v.NumberValue.ToString() == qp.Value.ToLower())
                                                                        .OrderByDescending(v => v.Id)
                                                                        .FirstOrDefault();
                                     if (ddf1 != null)
@@ -115,7 +115,7 @@ namespace CyvaVia.Repositories
                                     // Dates are compared as rendered text, so the search value has
                                     // to carry the same format as the stored value's string form.
                                     GeometriesExtraFieldsValue? ddf2 = _db.GeometriesExtraFieldsValues
-                                                                   .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.DateTimeValue.ToString() == qp.Value.ToLower())
+                                                                   .Where(v => v.LayerId == layerId && v.ExtraFieldId == ef.Value.ExtraField.Id && v.DateTimeValue.ToString() == qp.Value.ToLower())
                                                                    .OrderByDescending(v => v.Id)
                                                                    .FirstOrDefault();
                                     if (ddf2 != null)
@@ -125,7 +125,7 @@ namespace CyvaVia.Repositories
                                     break;
                                 case "datetime-local":
                                     GeometriesExtraFieldsValue? ddf3 = _db.GeometriesExtraFieldsValues
-                                                                   .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.DateTimeValue.ToString() == qp.Value.ToLower())
+                                                                   .Where(v => v.LayerId == layerId && v.ExtraFieldId == ef.Value.ExtraField.Id && v.DateTimeValue.ToString() == qp.Value.ToLower())
                                                                    .OrderByDescending(v => v.Id)
                                                                    .FirstOrDefault();
                                     if (ddf3 != null)
@@ -137,7 +137,7 @@ namespace CyvaVia.Repositories
                                     // A boolean renders as "True" or "False", so both sides are
                                     // lowercased before they are compared.
                                     GeometriesExtraFieldsValue? ddf4 = _db.GeometriesExtraFieldsValues
-                                                                   .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.BooleanValue.ToString().ToLower() == qp.Value.ToLower())
+                                                                   .Where(v => v.LayerId == layerId && v.ExtraFieldId == ef.Value.ExtraField.Id && v.BooleanValue.ToString().ToLower() == qp.Value.ToLower())
                                                                    .OrderByDescending(v => v.Id)
                                                                    .FirstOrDefault();
                                     if (ddf4 != null)
@@ -152,7 +152,7 @@ namespace CyvaVia.Repositories
                                         // are lowercased; any failure in this lookup is swallowed
                                         // and the key adds no geometries.
                                         GeometriesExtraFieldsValue? ddf5 = _db.GeometriesExtraFieldsValues
-                                                                     .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.StringValue.ToLower() == qp.Value.ToLower())
+                                                                     .Where(v => v.LayerId == layerId && v.ExtraFieldId == ef.Value.ExtraField.Id && v.StringValue.ToLower() == qp.Value.ToLower())
                                                                      .OrderByDescending(v => v.Id)
                                                                      .FirstOrDefault();
                                         if (ddf5 != null)

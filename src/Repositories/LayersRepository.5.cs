@@ -201,7 +201,7 @@ public partial class LayersRepository : ILayersRepository
                 geometryOk.Add(g.Id);
             });
             ////adaugare noi geometrii
-            List<IGrouping<int, XFeature>> lGeojsonGeometrysForAdd = dGeojsonGeometrys.Values.Where(x => !geometryOk.Contains(x.FirstOrDefault()?.Id ?? 0)).ToList();
+            List<IGrouping<int, XFeature>> lGeojsonGeometrysForAdd = dGeojsonGeometrys.Values.Where(x => !geometryOk.Contains(x.Key)).ToList();
 
             //stergere geometrii nerecunoscute in front
             if (geoJson.Operation == "all")

@@ -115,7 +115,8 @@ namespace AncpiGetDataLib
             Dictionary<string, string> result = new Dictionary<string, string>();
             foreach (string name in LayerFiles)
             {
-                result.Add(name, File.ReadAllText(Path.Combine(locality.Folder, name)));
+                string path = Path.Combine(locality.Folder, name);
+                result.Add(name, File.Exists(path) ? File.ReadAllText(path) : "{\"type\": \"FeatureCollection\", \"features\": []}");
             }
             return result;
         }

@@ -63,7 +63,7 @@ namespace CyvaVia.Tests
 
             await layers.AddUpdateGeometry(Request(layerId, "all",
                 Feature($$"""{"_DbId":{{a}},"DBB1_text_1DBBname":"A2","note":"##UNDEFINED##"}""", a),
-                Feature($$"""{"_DbId":{{before[1]}},"_Deleted":true}""", before[1]),
+                Feature($$"""{"_DbId":{{before[1]}},"_Deleted":true}"""),
                 Feature("""{"name":"D"}"""), Feature("""{"name":"E"}""")));
 
             int[] after = GeometryIds(host);
@@ -131,6 +131,8 @@ namespace CyvaVia.Tests
             var plain = (JObject)geojson.Features[1].Properties;
             Assert.Equal(("Cadastre", "General"), ((string)plain["VectorName"], (string)plain["VectorCategory"]));
             Assert.Equal(layerId, geojson.LayerId);
+            foreach (string unknownUrl in new[] { "files/other.geojson", "" })
+                Assert.Single(layers.GetGeojsonFile(0, unknownUrl, Text(0, null, Feature("""{"name":"x"}"""))).Features);
         }
 
         [Fact]
@@ -153,6 +155,12 @@ namespace CyvaVia.Tests
             Assert.Equal(new[] { ids[1] }, await Find("protected", "False"));
             Assert.Empty(await Find("name", "elm"));
             Assert.Empty(await Find("colour", "oak"));
+
+            var nameField = new ExtraFieldDTO(host.Db.ExtraFields.Single(f => f.Name == "name"));
+            nameField.Id = -nameField.Id;
+            var shrubs = await layers.CreateAsync(new LayerDTO { Name = "Shrubs", UnitId = 0, LayersExtraFields = new() { new LayersExtraFieldDTO { UnitId = 0, ExtraField = nameField } } });
+            await layers.AddUpdateGeometry(Request(shrubs.Id.Value, "all", Feature("""{"name":"Oak"}""")));
+            Assert.Equal(new[] { ids[0] }, await Find("name", "oak"));
         }
 
         [Fact]

@@ -80,6 +80,7 @@ namespace CyvaVia.Tests
             var layers = host.Get<ILayersService>();
             int layerId = await NewLayer(host, "Parcels");
             await layers.AddUpdateGeometry(Request(layerId, "all", Feature("""{"name":"A"}""")));
+            await host.Get<IGeometriesExtraFieldsValuesService>().CreateAsync(new GeometriesExtraFieldsValueDTO { UnitId = 0, GeometryId = host.Db.GisGeometries.Single().Id, StringValue = "loose" });
             host.Db.ProjectsLayers.Add(new ProjectsLayer { ProjectId = host.Db.Projects.Single().Id, LayerId = layerId });
             host.Db.SaveChanges();
 
