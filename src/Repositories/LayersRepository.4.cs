@@ -85,6 +85,8 @@ namespace CyvaVia.Repositories
                                                                    .ToDictionary(k => k.Id, v => v);
 
             List<GeometryDTO> ggs = new();
+            // Only this layer's values are searched, as a field can be linked to several layers.
+            IQueryable<GeometriesExtraFieldsValue> layerValues = _db.GeometriesExtraFieldsValues.Where(v => v.LayerId == layerId);
 
             if (layerExtraFiels.Count() > 0)
             {
@@ -102,8 +104,8 @@ namespace CyvaVia.Repositories
                                     // field, so at most one geometry is added for each matching
                                     // search key, even when several geometries hold the same
                                     // value.
-                                    GeometriesExtraFieldsValue? ddf1 = _db.GeometriesExtraFieldsValues
-                                                                       .Where(v => v.LayerId == layerId && v.ExtraFieldId == ef.Value.ExtraField.Id && v.NumberValue.ToString() == qp.Value.ToLower())
+                                    GeometriesExtraFieldsValue? ddf1 = layerValues
+                                                                       .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.NumberValue.ToString() == qp.Value.ToLower())
                                                                        .OrderByDescending(v => v.Id)
                                                                        .FirstOrDefault();
                                     if (ddf1 != null)
@@ -114,8 +116,8 @@ namespace CyvaVia.Repositories
                                 case "date":
                                     // Dates are compared as rendered text, so the search value has
                                     // to carry the same format as the stored value's string form.
-                                    GeometriesExtraFieldsValue? ddf2 = _db.GeometriesExtraFieldsValues
-                                                                   .Where(v => v.LayerId == layerId && v.ExtraFieldId == ef.Value.ExtraField.Id && v.DateTimeValue.ToString() == qp.Value.ToLower())
+                                    GeometriesExtraFieldsValue? ddf2 = layerValues
+                                                                   .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.DateTimeValue.ToString() == qp.Value.ToLower())
                                                                    .OrderByDescending(v => v.Id)
                                                                    .FirstOrDefault();
                                     if (ddf2 != null)
@@ -124,8 +126,8 @@ namespace CyvaVia.Repositories
                                     }
                                     break;
                                 case "datetime-local":
-                                    GeometriesExtraFieldsValue? ddf3 = _db.GeometriesExtraFieldsValues
-                                                                   .Where(v => v.LayerId == layerId && v.ExtraFieldId == ef.Value.ExtraField.Id && v.DateTimeValue.ToString() == qp.Value.ToLower())
+                                    GeometriesExtraFieldsValue? ddf3 = layerValues
+                                                                   .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.DateTimeValue.ToString() == qp.Value.ToLower())
                                                                    .OrderByDescending(v => v.Id)
                                                                    .FirstOrDefault();
                                     if (ddf3 != null)
@@ -136,8 +138,8 @@ namespace CyvaVia.Repositories
                                 case "checkbox":
                                     // A boolean renders as "True" or "False", so both sides are
                                     // lowercased before they are compared.
-                                    GeometriesExtraFieldsValue? ddf4 = _db.GeometriesExtraFieldsValues
-                                                                   .Where(v => v.LayerId == layerId && v.ExtraFieldId == ef.Value.ExtraField.Id && v.BooleanValue.ToString().ToLower() == qp.Value.ToLower())
+                                    GeometriesExtraFieldsValue? ddf4 = layerValues
+                                                                   .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.BooleanValue.ToString().ToLower() == qp.Value.ToLower())
                                                                    .OrderByDescending(v => v.Id)
                                                                    .FirstOrDefault();
                                     if (ddf4 != null)
@@ -151,8 +153,8 @@ namespace CyvaVia.Repositories
                                         // Text fields match case-insensitively because both sides
                                         // are lowercased; any failure in this lookup is swallowed
                                         // and the key adds no geometries.
-                                        GeometriesExtraFieldsValue? ddf5 = _db.GeometriesExtraFieldsValues
-                                                                     .Where(v => v.LayerId == layerId && v.ExtraFieldId == ef.Value.ExtraField.Id && v.StringValue.ToLower() == qp.Value.ToLower())
+                                        GeometriesExtraFieldsValue? ddf5 = layerValues
+                                                                     .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.StringValue.ToLower() == qp.Value.ToLower())
                                                                      .OrderByDescending(v => v.Id)
                                                                      .FirstOrDefault();
                                         if (ddf5 != null)
