@@ -145,10 +145,6 @@ namespace AncpiGetDataLib
         /// </summary>
         public string GetCF(string immovableId, string workspaceId)
         {
-            if (!Authorized())
-            {
-                return null;
-            }
             List<Locality> localities = CountyLocalities(workspaceId);
             if (localities == null || !long.TryParse(immovableId, out long id))
             {
@@ -192,10 +188,6 @@ namespace AncpiGetDataLib
         /// </summary>
         public ResponseDetail GetDetalii(List<long> ids, string workspaceId)
         {
-            if (!Authorized())
-            {
-                return null;
-            }
             List<Locality> localities = CountyLocalities(workspaceId);
             if (localities == null)
             {
@@ -214,10 +206,6 @@ namespace AncpiGetDataLib
         /// </summary>
         public List<ResponseEteraParcelaDetail> GetDetaliiParcele(string immovableId, string workspaceId)
         {
-            if (!Authorized())
-            {
-                return null;
-            }
             List<Locality> localities = CountyLocalities(workspaceId);
             if (localities == null)
             {
@@ -241,11 +229,7 @@ namespace AncpiGetDataLib
         /// </summary>
         public ResponseDetail GetDetaliiBYcf(string county, string uat, string cf)
         {
-            if (!Authorized())
-            {
-                return null;
-            }
-            Locality locality = FindLocality(county, uat);
+            Locality locality = AuthorizedLocality(county, uat);
             if (locality == null)
             {
                 return null;
@@ -261,11 +245,7 @@ namespace AncpiGetDataLib
         /// </summary>
         public List<ResponseEteraParcelaDetail> GetDetaliiParceleBYcf(string county, string uat, string cf, string typeCode)
         {
-            if (!Authorized())
-            {
-                return null;
-            }
-            Locality locality = FindLocality(county, uat);
+            Locality locality = AuthorizedLocality(county, uat);
             if (locality == null)
             {
                 return null;
@@ -281,11 +261,7 @@ namespace AncpiGetDataLib
         /// </summary>
         public CfFilterResponse GetDetaliiToateParceleleBYcf(string county, string uat, string cf)
         {
-            if (!Authorized())
-            {
-                return null;
-            }
-            Locality locality = FindLocality(county, uat);
+            Locality locality = AuthorizedLocality(county, uat);
             if (locality == null)
             {
                 return null;
@@ -310,11 +286,7 @@ namespace AncpiGetDataLib
         /// </summary>
         public List<OwnersRegistryItem> FilterOwnersRegistry(string county, string uat, string ownerName, string cf, int page, int rowsPerPage)
         {
-            if (!Authorized())
-            {
-                return null;
-            }
-            Locality locality = FindLocality(county, uat);
+            Locality locality = AuthorizedLocality(county, uat);
             if (locality == null)
             {
                 return null;
@@ -339,11 +311,7 @@ namespace AncpiGetDataLib
         /// </summary>
         public List<ImmovableDetailsItem> GetImmovableDetails(string county, string uat, long immovableId, string typeCode, int page, int rowsPerPage)
         {
-            if (!Authorized())
-            {
-                return null;
-            }
-            Locality locality = FindLocality(county, uat);
+            Locality locality = AuthorizedLocality(county, uat);
             if (locality == null)
             {
                 return null;
@@ -464,6 +432,13 @@ namespace AncpiGetDataLib
             return null;
         }
 
+        // The locality named by county and uat, or null for a refused account or an unknown
+        // locality.
+        private Locality AuthorizedLocality(string county, string uat)
+        {
+            return Authorized() ? FindLocality(county, uat) : null;
+        }
+
         private static Locality FindLocality(string county, string uat)
         {
             RegistryCounty c = ReadCounties().FirstOrDefault(x => Normalise(x.Name) == Normalise(county));
@@ -471,10 +446,11 @@ namespace AncpiGetDataLib
             return place == null ? null : MakeLocality(c, place);
         }
 
-        // The localities of the county whose id is workspaceId, or null for an unknown county.
-        private static List<Locality> CountyLocalities(string workspaceId)
+        // The localities of the county whose id is workspaceId, or null for a refused account or
+        // an unknown county.
+        private List<Locality> CountyLocalities(string workspaceId)
         {
-            if (!long.TryParse(workspaceId, out long id))
+            if (!Authorized() || !long.TryParse(workspaceId, out long id))
             {
                 return null;
             }
