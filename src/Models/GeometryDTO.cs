@@ -25,6 +25,7 @@ namespace CyvaVia.Models
             Id = geometry != null ? geometry.Id : 0;
             TypeId = geometry?.TypeId;
             UnitId = geometry?.UnitId;
+            LayoutId = geometry?.LayoutId;
             Coordinates = geometry?.Coordinates;
             FeaturesCollectionId = geometry?.FeaturesCollectionId;
             if (geometry?.Type != null)

@@ -85,10 +85,10 @@ namespace CyvaVia.Models
             // Clustering falls back to max zoom 6 and radius 30 when the record leaves them null.
             ClusterMaxZoom = layer?.ClusterMaxZoom ?? 6;
             ClusterRadius = layer?.ClusterRadius ?? 30;
-            // These lines overwrite the plain copies just above, so a null MinZoom becomes 24 and
-            // a null MaxZoom becomes 6; the defaults win over the earlier assignments.
-            MinZoom = layer?.MinZoom ?? 24;
-            MaxZoom = layer?.MaxZoom ?? 6;
+            // These lines overwrite the plain copies just above, so a null MinZoom becomes 6 and
+            // a null MaxZoom becomes 24; the defaults win over the earlier assignments.
+            MinZoom = layer?.MinZoom ?? 6;
+            MaxZoom = layer?.MaxZoom ?? 24;
             // Style is stored as JSON text; null or empty text leaves LayerStyleProperties null
             // and skips deserializing.
             if(layer?.LayerStyleProperties != null && layer.LayerStyleProperties.Length > 0)
@@ -113,10 +113,10 @@ namespace CyvaVia.Models
             }
             if (layer?.VectorFormat != null)
                 VectorFormat = new LayerVectorFormatDTO(layer.VectorFormat);
-            if (layer?.LocationCenter != null)
+            if (!string.IsNullOrEmpty(layer?.LocationCenter))
             {
                 // The center is stored as a JSON number array, for example "[26.1, 44.4]" becomes
-                // a two-element array.
+                // a two-element array; null or empty text leaves it null.
                 LocationCenter = JsonConvert.DeserializeObject<List<double>>(layer.LocationCenter).ToArray();
             }
         }

@@ -51,12 +51,11 @@ namespace CyvaVia.Models
 
             public override Point ReadJson(JsonReader reader, Type objectType, Point existingValue, bool hasExistingValue, JsonSerializer serializer)
             {
-                JObject coordinates = JObject.Load(reader);
-                // Reads a nested "coordinates" object with "x" and "y" keys, while WriteJson emits
-                // a bare [x, y] array, so written output does not read back through this
-                // converter.
-                double x = Convert.ToDouble(coordinates.Root["coordinates"]["x"]);
-                double y = Convert.ToDouble(coordinates.Root["coordinates"]["y"]);
+                JToken coordinates = JToken.Load(reader);
+                // Reads the bare [x, y] array that WriteJson emits, or a nested "coordinates"
+                // object with "x" and "y" keys.
+                double x = Convert.ToDouble(coordinates is JArray ? coordinates[0] : coordinates.Root["coordinates"]["x"]);
+                double y = Convert.ToDouble(coordinates is JArray ? coordinates[1] : coordinates.Root["coordinates"]["y"]);
                 // Create a Coordinate object
                 Coordinate coordinate = new Coordinate(x, y);
 
@@ -111,7 +110,7 @@ namespace CyvaVia.Models
                 writer.WriteStartObject();
                 writer.WritePropertyName("coordinates");
                 // The shell is written as {x, y} objects while holes use [x, y] arrays; ReadJson
-                // depends on the shell format.
+                // reads both forms.
                 WriteCoordinatesShell(writer, value.Shell.Coordinates);
                 writer.WriteEndObject();
 
@@ -133,9 +132,8 @@ namespace CyvaVia.Models
                 // The shell is read as a list of {x, y} objects, matching WriteCoordinatesShell.
                 var shell = ReadCoordinates(shellO["shell"]["coordinates"].ToString());
 
-                // Each hole is read with ReadCoordinates, which expects {x, y} objects, but
-                // WriteJson writes holes as [x, y] pairs, so holes do not round-trip in the shape
-                // they are written.
+                // Each hole is read with ReadCoordinates, which takes the [x, y] pairs that
+                // WriteJson writes for holes as well as {x, y} objects.
                 JArray[] holes = shellO["holes"].ToObject<JArray[]>();
                 // LinearRing requires a closed ring of at least four points, first equal to last,
                 // or construction throws.
@@ -190,10 +188,11 @@ namespace CyvaVia.Models
                     for (int i = 0; i < coordinatesArray.Count; i++)
                     {
                         dynamic item = coordinatesArray[i];
-                        // A missing x or y yields null through ?., and assigning null to double
-                        // throws at run time rather than defaulting to zero.
-                        double x = item.x?.Value;
-                        double y = item.y?.Value;
+                        // An [x, y] pair is read by position. A missing x or y yields null through
+                        // ?., and assigning null to double throws at run time rather than
+                        // defaulting to zero.
+                        double x = item is JArray ? item[0].Value : item.x?.Value;
+                        double y = item is JArray ? item[1].Value : item.y?.Value;
                         coordinates[i] = new Coordinate(x, y);
                     }
                     return coordinates;

@@ -1,5 +1,6 @@
 using AncpiGetDataLib;
 using AncpiGetDataLib.Models;
+using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
 using System.Text;
 using PELVAVIOAuthenticatorDB.Models.User;
@@ -19,11 +20,13 @@ namespace CyvaVia.Repositories
         private readonly IGISV2ApplicationDbContext _db;
         private readonly IUnitRepository _unitRepository;
         private readonly IFileManagerGISService _fileManagerService;
-        public EterraRepository(IGISV2ApplicationDbContext db, IFileManagerGISService fileManagerService, IUnitRepository unitRepository)
+        private readonly IConfiguration _configuration;
+        public EterraRepository(IGISV2ApplicationDbContext db, IFileManagerGISService fileManagerService, IUnitRepository unitRepository, IConfiguration configuration)
         {
             _db = db;
             _fileManagerService = fileManagerService;
             _unitRepository = unitRepository;
+            _configuration = configuration;
         }
 
         public async Task<DateTime> UpdateEterraLayers(int unitId)
@@ -58,28 +61,28 @@ namespace CyvaVia.Repositories
                             var tt = temp.ToList()[i];
                             if (i == 0)
                             {
-                                limite.ForEach(async l =>
+                                foreach (Layer l in limite)
                                 {
                                     byte[] bytes = System.Text.Encoding.UTF8.GetBytes(tt.Value);
-                                    AddFile(unitId, l.Id, tt.Key, bytes);
-                                });
+                                    await AddFile(unitId, l.Id, tt.Key, bytes);
+                                }
                             }
                             if (i == 1)
                             {
-                                terenuri.ForEach(async l =>
+                                foreach (Layer l in terenuri)
                                 {
                                     byte[] bytes = System.Text.Encoding.UTF8.GetBytes(tt.Value);
-                                    AddFile(unitId, l.Id, tt.Key, bytes);
-                                });
+                                    await AddFile(unitId, l.Id, tt.Key, bytes);
+                                }
                             }
 
                             if (i == 2)
                             {
-                                cladiri.ForEach(async l =>
+                                foreach (Layer l in cladiri)
                                 {
                                     byte[] bytes = System.Text.Encoding.UTF8.GetBytes(tt.Value);
-                                    AddFile(unitId, l.Id, tt.Key, bytes);
-                                });
+                                    await AddFile(unitId, l.Id, tt.Key, bytes);
+                                }
                             }
                         }
                         // The timestamp is set even when no layer matched a group, so the next
@@ -230,7 +233,7 @@ namespace CyvaVia.Repositories
                                                 land.ValidFrom = x.VALID_FROM ?? 0;
                                                 land.ValidTo = x.VALID_TO ?? 0;
                                                 land.WorkspaceId = x.WORKSPACE_ID ?? 0;
-                                                land.Geometry = JsonConvert.SerializeObject(x.Coordinates);
+                                                land.Geometry = x.Coordinates;
                                                 _db.EterraLands.Add(land);
                                             }
                                             else
@@ -250,7 +253,7 @@ namespace CyvaVia.Repositories
                                                 land.ValidFrom = x.VALID_FROM ?? 0;
                                                 land.ValidTo = x.VALID_TO ?? 0;
                                                 land.WorkspaceId = x.WORKSPACE_ID ?? 0;
-                                                land.Geometry = JsonConvert.SerializeObject(x.Coordinates);
+                                                land.Geometry = x.Coordinates;
                                             }
                                         });
                                         // All parcel inserts and updates go to the database in one
@@ -341,7 +344,9 @@ namespace CyvaVia.Repositories
             string apiUrl = config.PelvavioApiDomainUrl ?? "https://api.gisdata.example";
             try
             {
-                var user = new { Username = "gis-api-user", Password = "<API_PASSWORD>" };
+                // The API account comes from the host's settings GisDataApi:Username and
+                // GisDataApi:Password.
+                var user = new { Username = _configuration["GisDataApi:Username"], Password = _configuration["GisDataApi:Password"] };
                 string json = Newtonsoft.Json.JsonConvert.SerializeObject(user);
                 var body = new StringContent(json, Encoding.UTF8, "application/json");
 

@@ -42,7 +42,7 @@ namespace CyvaVia.Repositories
                 VectorFormatId = layerDTO.VectorFormatId,
                 LabelMaxZoom = layerDTO.LabelMaxZoom,
                 LabelMinZoom = layerDTO.LabelMinZoom,
-                LocationCenter = null,
+                LocationCenter = layerDTO.LocationCenter?.Length == 2 ? JsonConvert.SerializeObject(layerDTO.LocationCenter) : null,
                 MaxZoom = layerDTO.MaxZoom,
                 MinZoom = layerDTO.MinZoom,
                 Zoom = layerDTO.Zoom

@@ -153,7 +153,7 @@ namespace CyvaVia.Repositories
                     continue;
                 }
                 var fModifier = "justDisplay";
-                if (key.Contains("DBB"))
+                if (key.Split(new string[] { "DBB" }, StringSplitOptions.None).Length > 2)
                 {
                     // A key such as "aDBB_modDBBname" splits into ["a", "_mod", "name"], so the
                     // stored field name becomes "name" and the modifier becomes "mod".

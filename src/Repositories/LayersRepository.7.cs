@@ -51,7 +51,7 @@ namespace CyvaVia.Repositories
                 //Adatok átadása egy a formfile-oklt mutató objektum példányának
                 FormFileLikeDTO fileLikeDTO = new FormFileLikeDTO()
                 {
-                    FileName = formFile.Name,
+                    FileName = formFile.FileName,
                     Name = formFile.Name,
                     FileBytes = fileBytes,
                     Length = fileBytes.Length,
@@ -130,7 +130,7 @@ namespace CyvaVia.Repositories
                         }
                         catch (Exception ex)
                         {
-
+                            throw;
                         }
                     }
                     //Ment a fájlMenedzsmentbe

@@ -32,7 +32,13 @@ namespace CyvaVia.Services
         {
             if (req.WordReportUrl.Contains("server://"))
             {
-                string url = req.WordReportUrl.Replace("server:/", _webRoot);
+                string url = System.IO.Path.GetFullPath(req.WordReportUrl.Replace("server:/", _webRoot));
+                // The template must lie inside the server's folder; a path that leaves it gives no
+                // report.
+                if (!url.StartsWith(System.IO.Path.TrimEndingDirectorySeparator(_webRoot) + System.IO.Path.DirectorySeparatorChar))
+                {
+                    return null;
+                }
 
                 System.IO.FileInfo fi = new System.IO.FileInfo(url);
                 using (System.IO.FileStream fs = new System.IO.FileStream(url, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
@@ -138,7 +144,8 @@ namespace CyvaVia.Services
         private static void PrepResponse(GeometryReportReqDTO req, System.IO.FileInfo fi,
                                          Dictionary<string, byte[]> ret, byte[] bytes, string extention)
         {
-            if (fi.Name.ToUpper().Contains("CU"))
+            // "CU" counts only as a word of its own in the name, such as "CU.docx" or "plan_CU.docx".
+            if (Regex.IsMatch(fi.Name.ToUpper(), "(?<![A-Z])CU(?![A-Z])"))
             {
                 var fn = "CertificatUrbanism";              
                 var fnTemp = GetFileName(req, fn);

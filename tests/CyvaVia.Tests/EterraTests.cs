@@ -142,6 +142,7 @@ namespace CyvaVia.Tests
             EterraUnit unit = Assert.Single(host.Db.EterraUnits.ToList());
             Assert.Equal((143450L, 33L), (unit.CityEterraId, unit.CountyEterraId));
             Assert.Equal(new[] { "50123", "50124", "50125" }, host.Db.EterraLands.Where(l => l.EterraUnitId == unit.Id).Select(l => l.NationalCadastralReference).OrderBy(x => x).ToArray());
+            Assert.All(host.Db.EterraLands, l => Assert.Equal(JTokenType.Array, JToken.Parse(l.Geometry).Type));
             Assert.Equal(Pdf(1002), service.DownloadCFPDFBYCadastral(Req("50124")));
 
             host.Db.EterraLands.Add(new EterraLand { EterraUnitId = unit.Id, NationalCadastralReference = "501", ImmovableId = 1001, WorkspaceId = 33 });
@@ -224,7 +225,8 @@ namespace CyvaVia.Tests
             string url = "http://127.0.0.1:" + FreePort();
             ProcessStartInfo start = new ProcessStartInfo("dotnet") { UseShellExecute = false };
             foreach (string arg in new[] { Path.Combine(root, "stubs/GisDataApi/bin/Debug/net10.0/GisDataApi.dll"), "--urls", url,
-                "--GisDataFile=" + Path.Combine(AppContext.BaseDirectory, "Data", "gisdata.json"), "--Logging:LogLevel:Default=Warning" })
+                "--GisDataFile=" + Path.Combine(AppContext.BaseDirectory, "Data", "gisdata.json"), "--GisDataUser=" + TestHost.GisDataUser,
+                "--GisDataPassword=" + TestHost.GisDataPassword, "--Logging:LogLevel:Default=Warning" })
             {
                 start.ArgumentList.Add(arg);
             }

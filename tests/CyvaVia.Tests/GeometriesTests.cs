@@ -175,5 +175,18 @@ namespace CyvaVia.Tests
             Assert.Equal(new[] { "a", "b" }, (await values.GetPageByUnitIdAsync(0, 0, 2)).Select(v => v.StringValue));
             Assert.Equal(new[] { "c" }, (await values.GetPageByUnitIdAsync(0, 2, 2)).Select(v => v.StringValue));
         }
+
+        [Fact]
+        public void Point_and_polygon_converters_read_back_what_they_write()
+        {
+            var factory = new NetTopologySuite.Geometries.GeometryFactory();
+            var point = CyvaVia.Models.Point.Create(new NetTopologySuite.Geometries.Coordinate(24.15, 45.79), factory);
+            Assert.True(point.EqualsExact(JsonConvert.DeserializeObject<CyvaVia.Models.Point>(JsonConvert.SerializeObject(point))));
+
+            NetTopologySuite.Geometries.LinearRing Ring(double min, double max) => new(new[] { (min, min), (max, min), (max, max), (min, max), (min, min) }
+                .Select(c => new NetTopologySuite.Geometries.Coordinate(c.Item1, c.Item2)).ToArray());
+            var polygon = CyvaVia.Models.Polygon.Create(Ring(0, 10), new[] { Ring(2, 4) }, factory);
+            Assert.True(polygon.EqualsExact(JsonConvert.DeserializeObject<CyvaVia.Models.Polygon>(JsonConvert.SerializeObject(polygon))));
+        }
     }
 }

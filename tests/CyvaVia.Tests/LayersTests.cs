@@ -105,6 +105,12 @@ namespace CyvaVia.Tests
 
             var byId = await layers.GetByIdAsync(id);
             Assert.Equal(("Parcels", "Vector", "General"), (byId.Name, byId.Type.Name, byId.Category.Name));
+            Assert.Equal((6, 24), (byId.MinZoom, byId.MaxZoom));
+            var centered = await layers.CreateAsync(new LayerDTO { Name = "Centered", UnitId = 0, LocationCenter = new[] { 24.15, 45.79 } });
+            Assert.Equal(new[] { 24.15, 45.79 }, (await layers.GetByIdAsync(centered.Id.Value)).LocationCenter);
+            host.Db.Layers.Find(centered.Id).LocationCenter = "";
+            host.Db.SaveChanges();
+            Assert.Null((await layers.GetByIdAsync(centered.Id.Value)).LocationCenter);
             Assert.Equal(id, (await layers.GetByVectorUrlAsync("https://tiles.example/parcels.geojson")).Id);
             Assert.Equal(id, layers.GetLayerIdByTitle("PARCELS", 0).Id);
             Assert.Null(layers.GetLayerIdByTitle("Roads", 0).Id);

@@ -97,12 +97,18 @@ namespace CyvaVia.Tests
             string token = saved.VectorUrl.Substring("blob://".Length).Replace("PLUS", "+").Replace("BARA", "/");
             int[] data = JsonConvert.DeserializeObject<int[]>(EncryptDecryptServices.DecryptString(token));
             var folder = (await ((IDocumentManagementServices)host.Documents).GetFoldersByNameFromRoot(6, "gis", 8)).Single();
-            int fileId = (await host.Get<IFileManagerGISService>().GetFolderById(6, 8, folder.Id)).Files.Single().Id;
-            Assert.Equal(new[] { 6, fileId, 8 }, data);
+            var file = (await host.Get<IFileManagerGISService>().GetFolderById(6, 8, folder.Id)).Files.Single();
+            Assert.Equal(new[] { 6, file.Id, 8 }, data);
+            Assert.Equal("wells.geojson", file.Name);
 
             Assert.Equal(("Vector", "WithFeatures"), (saved.Type.Name, saved.VectorFormat.Name));
             XGeoJson read = layers.GetGeojsonFile(6, "layerID" + layer.Id, "");
             Assert.Equal("Well", ((IDictionary<string, object>)Assert.Single(read.Features).Properties).Single(p => p.Key.EndsWith("DBBname")).Value);
+
+            LayerDTO broken = await layers.CreateAsync(new LayerDTO { Name = "Broken", UnitId = 6, CategoryId = categoryId, TypeId = types["GeometrySavingFile"] });
+            string cut = geoJson.Substring(0, geoJson.Length - 8);
+            upload = new FormFile(new MemoryStream(Encoding.UTF8.GetBytes(cut)), 0, cut.Length, "file", "cut.geojson") { Headers = new HeaderDictionary() };
+            await Assert.ThrowsAnyAsync<Exception>(() => layers.UploadFiles(new FormCollection(new Dictionary<string, StringValues> { ["unitId"] = "6", ["userId"] = "8", ["layerId"] = broken.Id.ToString() }, new FormFileCollection { upload })));
         }
 
         [Fact]

@@ -21,6 +21,7 @@ namespace CyvaVia.Tests
     public sealed class TestHost : IDisposable
     {
         public const string Secret = "test-jwt-secret";
+        public const string GisDataUser = "gis-test-user", GisDataPassword = "gis-test-password";
 
         private readonly SqliteConnection _connection = new SqliteConnection("Data Source=:memory:");
         private readonly ServiceProvider _provider;
@@ -33,9 +34,10 @@ namespace CyvaVia.Tests
         {
             _connection.Open();
             IConfiguration configuration = new ConfigurationBuilder()
-                .AddInMemoryCollection(new Dictionary<string, string> { ["AppSettings:JWT:Secret"] = Secret })
+                .AddInMemoryCollection(new Dictionary<string, string> { ["AppSettings:JWT:Secret"] = Secret, ["GisDataApi:Username"] = GisDataUser, ["GisDataApi:Password"] = GisDataPassword })
                 .Build();
             var services = new ServiceCollection();
+            services.AddSingleton(configuration);
             services.AddDbContext<GISV2ApplicationDbContext>(o => o.UseSqlite(_connection));
             services.AddScoped<IGISV2ApplicationDbContext>(sp => sp.GetRequiredService<GISV2ApplicationDbContext>());
             services.Configure<AppSettings>(configuration.GetSection("AppSettings"));
