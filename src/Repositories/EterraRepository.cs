@@ -42,7 +42,7 @@ namespace CyvaVia.Repositories
                 if (uat != null && uat.AdministrativeUnitIdEterra > 0 && (DateTime.Now - (uat.LastEterraUpdate ?? DateTime.MinValue)).Days > 1)
                 {
                     ServiceEterra s = new ServiceEterra(uat.UserNameEterra, uat.PasswordEterra);
-                    Dictionary<string, string> temp = s.ExportAllData((long)uat.AdministrativeUnitIdEterra, uat.UatEterra, uat.CountyEterra, false);
+                    Dictionary<string, string> temp = s.ExportAllData(uat.AdministrativeUnitIdEterra, uat.UatEterra, uat.CountyEterra, false);
                     if (temp != null)
                     {
                         // Only layers of this unit whose category name is "eterra" in any letter

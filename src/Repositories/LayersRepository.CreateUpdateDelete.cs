@@ -11,7 +11,7 @@ namespace CyvaVia.Repositories
     {
         async Task<IEnumerable<LayerDTO>> ILayersRepository.GetLayersByUnitIdAsync(int unitId, int skip = 0, int take = 0)
         {
-            var layerDTOs = new List<LayerDTO>() as IEnumerable<LayerDTO>;
+            IEnumerable<LayerDTO> layerDTOs = new List<LayerDTO>();
             var layers = await _db.Layers.Where( p=> p.UnitId == unitId)
                                           .Include(p => p.Type).Include(p => p.GeometryType).Include(p => p.Category).Include(p => p.VectorFormat)
                                           .Include(p => p.LayersExtraFields).ThenInclude(l => l.ExtraField).ThenInclude(l => l.Type)

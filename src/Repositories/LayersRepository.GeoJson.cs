@@ -177,11 +177,11 @@ namespace CyvaVia.Repositories
                                         
                                         if (dictionaryProperties.ContainsKey(property.Name))
                                         {
-                                            dictionaryProperties[property.Name] = (object)property.Value;
+                                            dictionaryProperties[property.Name] = property.Value;
                                         }
                                         else
                                         {
-                                        dictionaryProperties.Add(property.Name, (object)property.Value);
+                                        dictionaryProperties.Add(property.Name, property.Value);
                                         }
                                     }
                                 }

@@ -39,7 +39,7 @@ namespace CyvaVia.Repositories
                 var extraFields = _db.GeometriesExtraFieldsValues.Where(x => x.GeometryId == id);
                 _db.GeometriesExtraFieldsValues.RemoveRange(extraFields);
                 _db.GisGeometries.Remove(geometry);
-                ((IDbContext)_db).Instance.SaveChanges();
+                _db.Instance.SaveChanges();
             }
         }
 
@@ -107,7 +107,7 @@ namespace CyvaVia.Repositories
                     };
                     _db.GisGeometries.Add(geometry);
                 }
-                ((IDbContext)_db).Instance.SaveChanges();
+                _db.Instance.SaveChanges();
             }
 
             // DisplayName must be unique across ExtraFieldTypes, or ToDictionary throws.
@@ -187,14 +187,14 @@ namespace CyvaVia.Repositories
                 if (newField)
                 {
                     _db.ExtraFields.Add(extraField);
-                    ((IDbContext)_db).Instance.SaveChanges();
+                    _db.Instance.SaveChanges();
 
                     var layerExtraField = new LayersExtraField();
                     layerExtraField.LayerId = layer.Id;
                     layerExtraField.UnitId = layer.UnitId;
                     layerExtraField.ExtraFieldId = extraField.Id;
                     _db.LayersExtraFields.Add(layerExtraField);
-                    ((IDbContext)_db).Instance.SaveChanges();
+                    _db.Instance.SaveChanges();
                 }
 
 
@@ -289,7 +289,7 @@ namespace CyvaVia.Repositories
                 if (!fillFieldData)
                     _db.GeometriesExtraFieldsValues.Add(extraFieldValue);
 
-                ((IDbContext)_db).Instance.SaveChanges();
+                _db.Instance.SaveChanges();
             }
             return geometry.Id;
 

@@ -50,10 +50,10 @@ public partial class LayersRepository : ILayersRepository
             // If the GeoJSON type is not a known geometry type, type id 1 is used.
             featuresCollection.TypeId = geometryTypes.ContainsKey(geoJson.Type) ? geometryTypes[geoJson.Type] : 1;
             _db.FeaturesCollections.Add(featuresCollection);
-            await ((IDbContext)_db).Instance.SaveChangesAsync();
+            await _db.Instance.SaveChangesAsync();
 
             layer.FeaturesCollectionId = featuresCollection.Id;
-            await ((IDbContext)_db).Instance.SaveChangesAsync();
+            await _db.Instance.SaveChangesAsync();
 
 
 
@@ -107,7 +107,7 @@ public partial class LayersRepository : ILayersRepository
                 idGeometry = AddUpdateGeometry(geoJson, f, layer, geometryTypes, featuresCollection);
             });
 
-            await ((IDbContext)_db).Instance.SaveChangesAsync();
+            await _db.Instance.SaveChangesAsync();
         }
 
         return idGeometry;
@@ -147,10 +147,10 @@ public partial class LayersRepository : ILayersRepository
             featuresCollection.UnitId = layer.UnitId;
             featuresCollection.TypeId = geometryTypes.ContainsKey(geoJson.Type) ? geometryTypes[geoJson.Type] : 1;
             _db.FeaturesCollections.Add(featuresCollection);
-            await ((IDbContext)_db).Instance.SaveChangesAsync();
+            await _db.Instance.SaveChangesAsync();
 
             layer.FeaturesCollectionId = featuresCollection.Id;
-            await ((IDbContext)_db).Instance.SaveChangesAsync();
+            await _db.Instance.SaveChangesAsync();
 
             geoJson.Features.ForEach(f =>
             {
@@ -232,7 +232,7 @@ public partial class LayersRepository : ILayersRepository
             });
 
             // A single save commits the updates, deletes and adds together.
-            await ((IDbContext)_db).Instance.SaveChangesAsync();
+            await _db.Instance.SaveChangesAsync();
         }
 
         LayerDTO layerDTO = await GetByIdAsync(layer.Id);

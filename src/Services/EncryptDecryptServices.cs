@@ -29,9 +29,9 @@ namespace CyvaVia.Services
 
                 using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream())
                 {
-                    using (CryptoStream cryptoStream = new CryptoStream((System.IO.Stream)memoryStream, encryptor, CryptoStreamMode.Write))
+                    using (CryptoStream cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
                     {
-                        using (System.IO.StreamWriter streamWriter = new System.IO.StreamWriter((System.IO.Stream)cryptoStream))
+                        using (System.IO.StreamWriter streamWriter = new System.IO.StreamWriter(cryptoStream))
                         {
                             streamWriter.Write(plainText);
                         }
@@ -63,9 +63,9 @@ namespace CyvaVia.Services
 
                 using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(buffer))
                 {
-                    using (CryptoStream cryptoStream = new CryptoStream((System.IO.Stream)memoryStream, decryptor, CryptoStreamMode.Read))
+                    using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                     {
-                        using (System.IO.StreamReader streamReader = new System.IO.StreamReader((System.IO.Stream)cryptoStream))
+                        using (System.IO.StreamReader streamReader = new System.IO.StreamReader(cryptoStream))
                         {
                             return streamReader.ReadToEnd();
                         }
