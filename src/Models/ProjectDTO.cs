@@ -49,37 +49,6 @@ namespace CyvaVia.Models
         /// </summary>
         public ProjectDTO()
         {
-
-            Coordinate coordinate1 = new Coordinate(10, 20);
-            GeometryFactory factory = new GeometryFactory();
-
-            JsonSerializerSettings settings = new JsonSerializerSettings { PreserveReferencesHandling = PreserveReferencesHandling.Objects };
-
-            
-            // Create a simple rectangle polygon: (0,0), (0,10), (10,10), (10,0), (0,0)
-            var shellCoords = new[] {
-                new Coordinate(0, 0),
-                new Coordinate(0, 10),
-                new Coordinate(10, 10),
-                new Coordinate(10, 0),
-                new Coordinate(0, 0)
-             };
-
-            // A simple interior hole: square from (2,2) to (8,8)
-             var holeCoords = new[] { new[] {
-                new Coordinate(2, 2),
-                new Coordinate(2, 8),
-                new Coordinate(8, 8),
-                new Coordinate(8, 2),
-                new Coordinate(2, 2)
-            }};
-
-            var shell = new LinearRing(shellCoords);
-            var holes = new[] { new LinearRing(holeCoords[0]) };
-
-            Polygon polygon = Polygon.Create(shell, holes, factory);
-            string geojson = JsonConvert.SerializeObject(polygon, settings); ;
-
         }
         /// <summary>
         /// In public mode only layers marked public are kept; otherwise every linked layer is

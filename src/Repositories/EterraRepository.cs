@@ -404,12 +404,11 @@ namespace CyvaVia.Repositories
 
 
 
-            string base64String = response;
             try
             {
                 // Decode the Base64 string to get a byte array
 
-                byte[] bytes = Convert.FromBase64String(base64String);
+                byte[] bytes = Convert.FromBase64String(response);
                 // Now you have your PDF as a byte array
                 return bytes;
             }
@@ -503,12 +502,11 @@ namespace CyvaVia.Repositories
 
 
 
-                    string base64String = response;
                     try
                     {
                         // Decode the Base64 string to get a byte array
 
-                        byte[] bytes = Convert.FromBase64String(base64String);
+                        byte[] bytes = Convert.FromBase64String(response);
                         // Now you have your PDF as a byte array
                         return bytes;
                     }
@@ -554,11 +552,10 @@ namespace CyvaVia.Repositories
                 // array, so a missing document yields an empty array instead of null.
                 var response = s.GetCFV2(req.county, req.uat, req.cf) ?? "";
 
-                string base64String = response;
 
                 // Decode the Base64 string to get a byte array
 
-                byte[] bytes = Convert.FromBase64String(base64String);
+                byte[] bytes = Convert.FromBase64String(response);
                 // Now you have your PDF as a byte array
                 return bytes;
             }

@@ -72,7 +72,6 @@ namespace CyvaVia.Repositories
                 }
             }
 
-            bool fromFile = false;
             Dictionary<string, List<GeometriesExtraFieldsValue>> dextraFieldsValuesforFileGeometrys = null;
             // Type stays null when no layer was built from the database: the layer was not found,
             // was hidden, or was looked up by VectorUrl. In that case the uploaded GeoJSON text is
@@ -80,7 +79,6 @@ namespace CyvaVia.Repositories
             if(xjson.Type==null)
             {
                 xjson=JsonConvert.DeserializeObject<XGeoJson>(geoJson);
-                fromFile = true;
                 if (xjson?.Features?.Count > 0)
                 {
                    
@@ -108,9 +106,6 @@ namespace CyvaVia.Repositories
                     // are loaded at all.
                     if (l != null && xjson.Features.First().Properties.OBJECTID != null)
                     {
-                        var ids = xjson.Features.Select(u => Convert.ToString(u?.Properties?.OBJECTID ?? 0)).ToList();
-                        var fileGeometryIdss = new List<string>();
-                        ids.ForEach(x => fileGeometryIdss.Add(x.ToString()));
                         var layerId = l.Id;
                         // Values are grouped by FileGeometryId as a string, because line 136 looks
                         // them up by Convert.ToString(OBJECTID).

@@ -44,7 +44,6 @@ namespace CyvaVia.Services
                 using (System.IO.FileStream fs = new System.IO.FileStream(url, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
                 {
                     _docServer.LoadDocument(fs);
-                    var x = _docServer.Document.Footnotes;
                     _docServer.Options.Export.Html.EmbedImages = true;
                    
                     var docStreamMemory = new System.IO.MemoryStream();
@@ -227,7 +226,6 @@ namespace CyvaVia.Services
                         });
                         docServerDst.HtmlText = htmlText;
                         docServerDst.SaveDocument(stream, DevExpress.XtraRichEdit.DocumentFormat.WordML);
-                        var ss = docServerDst.WordMLText;
                         req.Properties.ToList().ForEach(v =>
                         {
                             _docServer.WordMLText = _docServer.WordMLText.Replace(v.Key, v.Value);

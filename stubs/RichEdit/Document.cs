@@ -55,11 +55,6 @@ namespace DevExpress.XtraRichEdit.API.Native
         }
 
         /// <summary>
-        /// HTML text has no footnotes, so this is empty.
-        /// </summary>
-        public IReadOnlyList<DocumentRange> Footnotes { get; } = Array.Empty<DocumentRange>();
-
-        /// <summary>
         /// The whole text.
         /// </summary>
         public DocumentRange Range => new DocumentRange { Start = 0, Length = _text.Length };
