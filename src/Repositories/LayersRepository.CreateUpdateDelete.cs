@@ -261,9 +261,9 @@ namespace CyvaVia.Repositories
             // so a single SaveChangesAsync deletes them together.
             if (layer.GeometriesExtraFieldsValues.Count > 0)
             {
-                foreach (var layers in layer.GeometriesExtraFieldsValues)
+                foreach (var geometriesExtraFieldsValue in layer.GeometriesExtraFieldsValues)
                 {
-                    _db.GeometriesExtraFieldsValues.Remove(layers);
+                    _db.GeometriesExtraFieldsValues.Remove(geometriesExtraFieldsValue);
                 }
             }
 
@@ -290,9 +290,9 @@ namespace CyvaVia.Repositories
 
             if (layer.ProjectsLayers.Count > 0)
             {
-                foreach (var projectsLayers in layer.ProjectsLayers)
+                foreach (var projectsLayer in layer.ProjectsLayers)
                 {
-                    _db.ProjectsLayers.Remove(projectsLayers);
+                    _db.ProjectsLayers.Remove(projectsLayer);
                 }
             }
 

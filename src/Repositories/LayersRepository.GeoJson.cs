@@ -40,17 +40,17 @@ namespace CyvaVia.Repositories
                 if (l != null)
                 {
                    
-                    var gm = _db.GisGeometries.Where(x => x.FeaturesCollectionId == l.FeaturesCollectionId).Include(x => x.Type).ToList();
+                    var geometries = _db.GisGeometries.Where(x => x.FeaturesCollectionId == l.FeaturesCollectionId).Include(x => x.Type).ToList();
                     // A value with a null GeometryId is grouped under key 0.
                     var dextraFieldsValues = _db.GeometriesExtraFieldsValues.Where(x => x.LayerId == l.Id).ToList().GroupBy(x => x.GeometryId.GetValueOrDefault()).ToDictionary(k => k.Key, v => v.ToList());
 
                     // Only fields that have at least one value on this layer are loaded, keyed by
                     // field id.
-                    var cefv = _db.ExtraFields.Include(x => x.Type).Where(x => x.GeometriesExtraFieldsValues.Any(s=>s.LayerId==l.Id)).ToList().ToDictionary(k => k.Id, v => v);
+                    var dExtraFields = _db.ExtraFields.Include(x => x.Type).Where(x => x.GeometriesExtraFieldsValues.Any(s=>s.LayerId==l.Id)).ToList().ToDictionary(k => k.Id, v => v);
 
                     // This constructor is expected to set Type, which line 67 checks to skip the
                     // file path.
-                    xjson = new XGeoJson(l, gm, dextraFieldsValues, cefv);
+                    xjson = new XGeoJson(l, geometries, dextraFieldsValues, dExtraFields);
                    
                 }
                 

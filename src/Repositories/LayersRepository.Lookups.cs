@@ -76,7 +76,7 @@ namespace CyvaVia.Repositories
             List<string> props = qryProps.Keys.Select(x => x.ToLower()).ToList();
             // Only the layer filter runs in the database; the field-name filter runs in memory on
             // the loaded rows because it needs the lowercased key list.
-            Dictionary<int, LayersExtraField> layerExtraFiels = _db.LayersExtraFields
+            Dictionary<int, LayersExtraField> layerExtraFields = _db.LayersExtraFields
                                                                    .Include(x => x.ExtraField)
                                                                    .ThenInclude(x => x.Type)
                                                                    .Where(x => x.LayerId == layerId)
@@ -84,13 +84,13 @@ namespace CyvaVia.Repositories
                                                                    .Where(x => props.Contains(x.ExtraField.Name.ToLower()))
                                                                    .ToDictionary(k => k.Id, v => v);
 
-            List<GeometryDTO> ggs = new();
+            List<GeometryDTO> foundGeometries = new();
             // Only this layer's values are searched, as a field can be linked to several layers.
             IQueryable<GeometriesExtraFieldsValue> layerValues = _db.GeometriesExtraFieldsValues.Where(v => v.LayerId == layerId);
 
-            if (layerExtraFiels.Count() > 0)
+            if (layerExtraFields.Count() > 0)
             {
-                layerExtraFiels.ToList().ForEach(ef =>
+                layerExtraFields.ToList().ForEach(ef =>
                 {
                     qryProps.ToList().ForEach(qp =>
                     {
@@ -104,47 +104,47 @@ namespace CyvaVia.Repositories
                                     // field, so at most one geometry is added for each matching
                                     // search key, even when several geometries hold the same
                                     // value.
-                                    GeometriesExtraFieldsValue? ddf1 = layerValues
+                                    GeometriesExtraFieldsValue? numberMatch = layerValues
                                                                        .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.NumberValue.ToString() == qp.Value.ToLower())
                                                                        .OrderByDescending(v => v.Id)
                                                                        .FirstOrDefault();
-                                    if (ddf1 != null)
+                                    if (numberMatch != null)
                                     {
-                                        gisGeometries = _db.GisGeometries.Where(g => ddf1.GeometryId == g.Id).ToList();
+                                        gisGeometries = _db.GisGeometries.Where(g => numberMatch.GeometryId == g.Id).ToList();
                                     }
                                     break;
                                 case "date":
                                     // Dates are compared as rendered text, so the search value has
                                     // to carry the same format as the stored value's string form.
-                                    GeometriesExtraFieldsValue? ddf2 = layerValues
+                                    GeometriesExtraFieldsValue? dateMatch = layerValues
                                                                    .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.DateTimeValue.ToString() == qp.Value.ToLower())
                                                                    .OrderByDescending(v => v.Id)
                                                                    .FirstOrDefault();
-                                    if (ddf2 != null)
+                                    if (dateMatch != null)
                                     {
-                                        gisGeometries = _db.GisGeometries.Where(g => ddf2.GeometryId == g.Id).ToList();
+                                        gisGeometries = _db.GisGeometries.Where(g => dateMatch.GeometryId == g.Id).ToList();
                                     }
                                     break;
                                 case "datetime-local":
-                                    GeometriesExtraFieldsValue? ddf3 = layerValues
+                                    GeometriesExtraFieldsValue? dateTimeMatch = layerValues
                                                                    .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.DateTimeValue.ToString() == qp.Value.ToLower())
                                                                    .OrderByDescending(v => v.Id)
                                                                    .FirstOrDefault();
-                                    if (ddf3 != null)
+                                    if (dateTimeMatch != null)
                                     {
-                                        gisGeometries = _db.GisGeometries.Where(g => ddf3.GeometryId == g.Id).ToList();
+                                        gisGeometries = _db.GisGeometries.Where(g => dateTimeMatch.GeometryId == g.Id).ToList();
                                     }                                        
                                     break;
                                 case "checkbox":
                                     // A boolean renders as "True" or "False", so both sides are
                                     // lowercased before they are compared.
-                                    GeometriesExtraFieldsValue? ddf4 = layerValues
+                                    GeometriesExtraFieldsValue? checkboxMatch = layerValues
                                                                    .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.BooleanValue.ToString().ToLower() == qp.Value.ToLower())
                                                                    .OrderByDescending(v => v.Id)
                                                                    .FirstOrDefault();
-                                    if (ddf4 != null)
+                                    if (checkboxMatch != null)
                                     {
-                                        gisGeometries = _db.GisGeometries.Where(g => ddf4.GeometryId == g.Id).ToList();
+                                        gisGeometries = _db.GisGeometries.Where(g => checkboxMatch.GeometryId == g.Id).ToList();
                                     }
                                     break;
                                 default:
@@ -153,13 +153,13 @@ namespace CyvaVia.Repositories
                                         // Text fields match case-insensitively because both sides
                                         // are lowercased; any failure in this lookup is swallowed
                                         // and the key adds no geometries.
-                                        GeometriesExtraFieldsValue? ddf5 = layerValues
+                                        GeometriesExtraFieldsValue? textMatch = layerValues
                                                                      .Where(v => v.ExtraFieldId == ef.Value.ExtraField.Id && v.StringValue.ToLower() == qp.Value.ToLower())
                                                                      .OrderByDescending(v => v.Id)
                                                                      .FirstOrDefault();
-                                        if (ddf5 != null)
+                                        if (textMatch != null)
                                         {
-                                            gisGeometries = _db.GisGeometries.Where(g => ddf5.GeometryId == g.Id).ToList();
+                                            gisGeometries = _db.GisGeometries.Where(g => textMatch.GeometryId == g.Id).ToList();
                                         }
 
                                     }
@@ -168,14 +168,14 @@ namespace CyvaVia.Repositories
                             }
                             // Results are appended without removing duplicates, so a geometry
                             // matched by several keys appears once per key.
-                            ggs.AddRange(gisGeometries.Select(gg => new GeometryDTO(gg)));
+                            foundGeometries.AddRange(gisGeometries.Select(gg => new GeometryDTO(gg)));
                         }
                     });
 
                 });
             }
 
-            return ggs;
+            return foundGeometries;
         }
     }
 }

@@ -182,7 +182,7 @@ public partial class LayersRepository : ILayersRepository
             var dGeojsonGeometrys = geoJson.Features.GroupBy(x => x.DbId).ToDictionary(x => x.Key);
             // A feature counts as deleted only when _Deleted is true. A null _Deleted counts as
             // false.
-            List<int> geomatrysForDelete = geoJson.Features.Where(x => x.Properties._Deleted ?? false).Select(x => x.DbId).ToList();
+            List<int> geometrysForDelete = geoJson.Features.Where(x => x.Properties._Deleted ?? false).Select(x => x.DbId).ToList();
             List<int> forUpdateIds = dGeojsonGeometrys.Select(x => x.Key).ToList();
             // The filter on unit and collection stops ids from another collection from being
             // updated.
@@ -220,7 +220,7 @@ public partial class LayersRepository : ILayersRepository
             }
 
             ////stergere geometrii trimise cu flag _Deleted true
-            geomatrysForDelete.Where(gfd => gForUpdate.Any(g => g.Id == gfd)).ToList().ForEach(gfd =>
+            geometrysForDelete.Where(gfd => gForUpdate.Any(g => g.Id == gfd)).ToList().ForEach(gfd =>
             {
                 DeleteGeometry(gfd, null);
                 curentGeometrysIds["deleted"].Add(gfd);
