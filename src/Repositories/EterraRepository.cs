@@ -42,8 +42,8 @@ namespace CyvaVia.Repositories
                 if (uat != null && uat.AdministrativeUnitIdEterra > 0 && (DateTime.Now - (uat.LastEterraUpdate ?? DateTime.MinValue)).Days > 1)
                 {
                     ServiceEterra s = new ServiceEterra(uat.UserNameEterra, uat.PasswordEterra);
-                    Dictionary<string, string> temp = s.ExportAllData(uat.AdministrativeUnitIdEterra, uat.UatEterra, uat.CountyEterra, false);
-                    if (temp != null)
+                    Dictionary<string, string> exportedFiles = s.ExportAllData(uat.AdministrativeUnitIdEterra, uat.UatEterra, uat.CountyEterra, false);
+                    if (exportedFiles != null)
                     {
                         // Only layers of this unit whose category name is "eterra" in any letter
                         // case are candidates. The groups below match by substring, so a layer
@@ -56,23 +56,23 @@ namespace CyvaVia.Repositories
                         // the "limit" layers, entry 1 to "teren" and entry 2 to "cladi". Any
                         // further entries are ignored, so the order of entries returned by
                         // ExportAllData must stay the same.
-                        for (int i = 0; i < temp.Count; i++)
+                        for (int i = 0; i < exportedFiles.Count; i++)
                         {
-                            var tt = temp.ToList()[i];
+                            var exportedFile = exportedFiles.ToList()[i];
                             if (i == 0)
                             {
                                 foreach (Layer l in limite)
                                 {
-                                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(tt.Value);
-                                    await AddFile(unitId, l.Id, tt.Key, bytes);
+                                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(exportedFile.Value);
+                                    await AddFile(unitId, l.Id, exportedFile.Key, bytes);
                                 }
                             }
                             if (i == 1)
                             {
                                 foreach (Layer l in terenuri)
                                 {
-                                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(tt.Value);
-                                    await AddFile(unitId, l.Id, tt.Key, bytes);
+                                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(exportedFile.Value);
+                                    await AddFile(unitId, l.Id, exportedFile.Key, bytes);
                                 }
                             }
 
@@ -80,8 +80,8 @@ namespace CyvaVia.Repositories
                             {
                                 foreach (Layer l in cladiri)
                                 {
-                                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(tt.Value);
-                                    await AddFile(unitId, l.Id, tt.Key, bytes);
+                                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(exportedFile.Value);
+                                    await AddFile(unitId, l.Id, exportedFile.Key, bytes);
                                 }
                             }
                         }
@@ -165,7 +165,7 @@ namespace CyvaVia.Repositories
                                         // 0 when stored below. AREA_VALUE is a non-nullable
                                         // decimal, so a feature without it throws and the whole
                                         // sync is abandoned.
-                                        var others = obj.Features.Select(x => new
+                                        var parcels = obj.Features.Select(x => new
                                         {
                                             ADMIN_UNIT_ID = (long?)x.Properties.ADMIN_UNIT_ID,
                                             APPLICATION_ID = (long?)x.Properties.APPLICATION_ID,
@@ -205,7 +205,7 @@ namespace CyvaVia.Repositories
                                         // Saving here gives a new unit its database Id before the
                                         // parcels reference it through EterraUnitId.
                                         _db.Instance.SaveChanges();
-                                        others.ForEach(x =>
+                                        parcels.ForEach(x =>
                                         {
                                             EterraLand land = null;
                                             if (!isFirst)
@@ -301,12 +301,12 @@ namespace CyvaVia.Repositories
             {
                 // The token encodes the pair [unitId, fileId], so a URL resolver can recover both
                 // values.
-                List<int> paramss = new List<int>()
+                List<int> tokenValues = new List<int>()
                     {
                       unitId,
                         fileIds.Item2 ?? 0,
                     };
-                string encryptedId = EncryptDecryptServices.EncryptString(JsonConvert.SerializeObject(paramss), "");
+                string encryptedId = EncryptDecryptServices.EncryptString(JsonConvert.SerializeObject(tokenValues), "");
                 // '+' and '/' from the Base64 output are replaced so the token can sit in a URL
                 // path. For example, "a+b/c" becomes "aPLUSbBARAc". Any decoder must reverse these
                 // two replacements before decrypting.

@@ -106,18 +106,18 @@ namespace CyvaVia.Repositories
         {
             var unallocatedToLayerExtraFields = await _db.ExtraFields.Where(e => e.UnitId == unitId && !e.LayersExtraFields.Any(l => l.LayerId == layerId))
                                                                            .ToListAsync();
-            IEnumerable<ExtraFieldDTO> unallocatedExtrsFieldsDTOs = unallocatedToLayerExtraFields.Select(l => new ExtraFieldDTO(l));
-            return unallocatedExtrsFieldsDTOs;
+            IEnumerable<ExtraFieldDTO> unallocatedExtraFieldDTOs = unallocatedToLayerExtraFields.Select(l => new ExtraFieldDTO(l));
+            return unallocatedExtraFieldDTOs;
         }
 
         public async Task<IEnumerable<ExtraFieldDTO>> GetLayerFieldsAsync(int unitId, int layerId)
         {
             // ThenInclude loads Type, which the DTO built on the next lines reads. A field appears
             // once per matching link row.
-            var unallocatedToLayerExtraFields = await _db.LayersExtraFields.Include(l => l.ExtraField).ThenInclude(l => l.Type).Where(l => l.LayerId == layerId && l.UnitId == unitId)
+            var layerExtraFields = await _db.LayersExtraFields.Include(l => l.ExtraField).ThenInclude(l => l.Type).Where(l => l.LayerId == layerId && l.UnitId == unitId)
                                                                           .Select(l => l.ExtraField).ToListAsync();
-            IEnumerable<ExtraFieldDTO> unallocatedExtrsFieldsDTOs = unallocatedToLayerExtraFields.Select(l => new ExtraFieldDTO(l));
-            return unallocatedExtrsFieldsDTOs;
+            IEnumerable<ExtraFieldDTO> layerExtraFieldDTOs = layerExtraFields.Select(l => new ExtraFieldDTO(l));
+            return layerExtraFieldDTOs;
         }
     }
 }

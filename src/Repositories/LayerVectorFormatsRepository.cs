@@ -26,15 +26,15 @@ namespace CyvaVia.Repositories
         async Task<IEnumerable<LayerVectorFormatDTO>> ILayerVectorFormatsRepository.GetAllAsync()
         {
             //Bootstrapelés ellenőrzés
-            var layerCategories = await _db.LayerVectorFormats.ToListAsync();
-            if (layerCategories.Count <= 1)
+            var layerVectorFormats = await _db.LayerVectorFormats.ToListAsync();
+            if (layerVectorFormats.Count <= 1)
             {
                 DataInit.INITLayerVectorFormats(_db, new List<string>());
-                layerCategories = await _db.LayerVectorFormats.ToListAsync();
+                layerVectorFormats = await _db.LayerVectorFormats.ToListAsync();
             }
 
 
-            IEnumerable<LayerVectorFormatDTO> layerVectorFormatDTOs = layerCategories.Select(p => new LayerVectorFormatDTO(p));
+            IEnumerable<LayerVectorFormatDTO> layerVectorFormatDTOs = layerVectorFormats.Select(p => new LayerVectorFormatDTO(p));
             return layerVectorFormatDTOs;
         }
 

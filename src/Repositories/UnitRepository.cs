@@ -43,7 +43,7 @@ namespace CyvaVia.Repositories
             }
 
 
-            GisunitConfiguration? configGis = _db.GisunitConfigurations.Where(_db => _db.UnitId == unitId).FirstOrDefault();
+            GisunitConfiguration? configGis = _db.GisunitConfigurations.Where(x => x.UnitId == unitId).FirstOrDefault();
             if (configGis == null)
             {
                 configGis = new GisunitConfiguration();
@@ -112,9 +112,9 @@ namespace CyvaVia.Repositories
 
         public UtilityDTO_Int GetUserApyKey(UserDTO currentUser)
         {
-            UtilityDTO_Int f = new UtilityDTO_Int();
-            f.Name = EncryptDecryptServices.EncryptString(currentUser.Id.ToString(), "");
-            return f;
+            UtilityDTO_Int apiKey = new UtilityDTO_Int();
+            apiKey.Name = EncryptDecryptServices.EncryptString(currentUser.Id.ToString(), "");
+            return apiKey;
         }
 
         public async Task<List<object>?> GISLogin(AuthenticationGIS auth)
@@ -124,9 +124,9 @@ namespace CyvaVia.Repositories
 
             if (isGuidAuthentication && "x_ug" == auth.Email && "x_ug" == auth.Password)
             {
-                string encripted = Base64UrlEncoder.Decode(auth.x_ug);
-                string decriptedUserId = EncryptDecryptServices.DecryptString(encripted, "");
-                UserDTO? user = await _userService.GetById(Convert.ToInt32(decriptedUserId));
+                string encrypted = Base64UrlEncoder.Decode(auth.x_ug);
+                string decryptedUserId = EncryptDecryptServices.DecryptString(encrypted, "");
+                UserDTO? user = await _userService.GetById(Convert.ToInt32(decryptedUserId));
                 if (user != null)
                 {
                     UnitDTO? unit = await GetUnit(user?.UnitId ?? 0, user);
