@@ -14,11 +14,11 @@ namespace CyvaVia.Models
         /// writes.
         /// </summary>
         public string Type{ get; set; }
-        public MyLineaRring Shell { get; set; }
-        public List<MyLineaRring> Holes { get; set; }
+        public MyLinearRing Shell { get; set; }
+        public List<MyLinearRing> Holes { get; set; }
     }
 
-    public class MyLineaRring
+    public class MyLinearRing
     {
         public List<MyCoordinate> Coordinates { get; set; }
 

@@ -17,7 +17,7 @@ namespace CyvaVia.Models
         /// Builds a FeatureCollection for one layer; extra field values are looked up by geometry
         /// id and their definitions by extra field id.
         /// </summary>
-        public XGeoJson(Layer layer, List<GisGeometry> geometris, Dictionary<int, List<GeometriesExtraFieldsValue>> dGeometriesExtraFieldsValue, Dictionary<int, ExtraField> dExtraFields)
+        public XGeoJson(Layer layer, List<GisGeometry> geometries, Dictionary<int, List<GeometriesExtraFieldsValue>> dGeometriesExtraFieldsValue, Dictionary<int, ExtraField> dExtraFields)
         {
             this.Type = "FeatureCollection";
             this.LayerId = layer.Id;
@@ -25,7 +25,7 @@ namespace CyvaVia.Models
             this.UnitId = layer.UnitId.GetValueOrDefault();
             this.Operation = "all";
             this.Features = new List<XFeature>();
-            geometris.ToList().ForEach(geom =>
+            geometries.ToList().ForEach(geom =>
             {
                 // initializam partea general
                 XFeature xFeature = new XFeature();
