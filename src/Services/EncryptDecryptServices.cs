@@ -10,12 +10,12 @@ namespace CyvaVia.Services
 
         static string key = "YOUR_32_BYTE_ENCRYPTION_KEY_HERE";
 
-        public static string EncryptString(string plainText, string keyEncript= "")
+        public static string EncryptString(string plainText, string encryptionKey= "")
         {
             string currentKey = key;
-            if(keyEncript != "")
+            if(encryptionKey != "")
             {
-                currentKey = keyEncript;
+                currentKey = encryptionKey;
             }
 
             byte[] iv = new byte[16];
@@ -44,12 +44,12 @@ namespace CyvaVia.Services
             return Convert.ToBase64String(array);
         }
 
-        public static string DecryptString(string cipherText, string keyEncript = "")
+        public static string DecryptString(string cipherText, string encryptionKey = "")
         {
             string currentKey = key;
-            if (keyEncript != "")
+            if (encryptionKey != "")
             {
-                currentKey = keyEncript;
+                currentKey = encryptionKey;
             }
 
             byte[] iv = new byte[16];

@@ -8,9 +8,9 @@ namespace CyvaVia.Services
     {
         private readonly IExtraFieldTypesRepository _extraFieldTypesRepository;
 
-        public ExtraFieldTypesService(IExtraFieldTypesRepository extraFieldTypesRepostitory)
+        public ExtraFieldTypesService(IExtraFieldTypesRepository extraFieldTypesRepository)
         {
-            _extraFieldTypesRepository = extraFieldTypesRepostitory;
+            _extraFieldTypesRepository = extraFieldTypesRepository;
         }
 
         async Task<IEnumerable<ExtraFieldTypeDTO>> IExtraFieldTypesService.GetAllExtraFieldTypes(int skip, int take)

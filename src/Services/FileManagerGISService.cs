@@ -79,9 +79,9 @@ namespace CyvaVia.Services
             return file;
         }
 
-        public async Task<FilesFolderListDTO> GetFolderById(int? unitId, int? userId, int fileId)
+        public async Task<FilesFolderListDTO> GetFolderById(int? unitId, int? userId, int folderId)
         {
-            var ret = await _documentManagementService.GetFolderById(fileId, true, userId);
+            var ret = await _documentManagementService.GetFolderById(folderId, true, userId);
             return ret;
         }
     }

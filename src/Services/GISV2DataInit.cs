@@ -17,10 +17,10 @@ namespace CyvaVia.Services
             this._db = db;
         }
 
-        public List<string> Init(string k)
+        public List<string> Init(string key)
         {
-            if (k == null) return new List<string>();
-            if (k != _appSettings?.JWT?.Secret) return new List<string>();
+            if (key == null) return new List<string>();
+            if (key != _appSettings?.JWT?.Secret) return new List<string>();
             return DataInit.Insert(_db, 0);
         }
     }

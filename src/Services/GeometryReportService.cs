@@ -139,19 +139,19 @@ namespace CyvaVia.Services
         /// <param name="fi"></param>
         /// <param name="ret"></param>
         /// <param name="bytes"></param>
-        /// <param name="extention"></param>
+        /// <param name="extension"></param>
         private static void PrepResponse(GeometryReportReqDTO req, System.IO.FileInfo fi,
-                                         Dictionary<string, byte[]> ret, byte[] bytes, string extention)
+                                         Dictionary<string, byte[]> ret, byte[] bytes, string extension)
         {
             // "CU" counts only as a word of its own in the name, such as "CU.docx" or "plan_CU.docx".
             if (Regex.IsMatch(fi.Name.ToUpper(), "(?<![A-Z])CU(?![A-Z])"))
             {
                 var fn = "CertificatUrbanism";              
                 var fnTemp = GetFileName(req, fn);
-                ret.Add(fnTemp + extention, bytes);
+                ret.Add(fnTemp + extension, bytes);
             }                 
             else
-                ret.Add(fi.Name + extention, bytes);
+                ret.Add(fi.Name + extension, bytes);
         }
 
         /// <summary>
@@ -214,8 +214,8 @@ namespace CyvaVia.Services
             {
                 req.Properties.ToList().ForEach(p =>
                 {
-                    var dd = _docServer.Document.FindAll(p.Key, DevExpress.XtraRichEdit.API.Native.SearchOptions.WholeWord, _docServer.Document.Range);
-                    for (int i = 0; i < dd.Length; i++)
+                    var ranges = _docServer.Document.FindAll(p.Key, DevExpress.XtraRichEdit.API.Native.SearchOptions.WholeWord, _docServer.Document.Range);
+                    for (int i = 0; i < ranges.Length; i++)
                     {
                         var stream = new System.IO.MemoryStream();
                         var docServerDst = new DevExpress.XtraRichEdit.RichEditDocumentServer();
@@ -246,10 +246,10 @@ namespace CyvaVia.Services
                 req.Properties.ToList().ForEach(p =>
                 {
                     string sTemp = p.Key.ToString();
-                    var dd = _docServer.Document.FindAll(sTemp, DevExpress.XtraRichEdit.API.Native.SearchOptions.None, _docServer.Document.Range);
-                    for (int i = 0; i < dd.Length; i++)
+                    var ranges = _docServer.Document.FindAll(sTemp, DevExpress.XtraRichEdit.API.Native.SearchOptions.None, _docServer.Document.Range);
+                    for (int i = 0; i < ranges.Length; i++)
                     {
-                        var cp = _docServer.Document.BeginUpdateCharacters(dd[i]);
+                        var cp = _docServer.Document.BeginUpdateCharacters(ranges[i]);
                         cp.BackColor = System.Drawing.Color.FromArgb(180, 201, 233);
                         _docServer.Document.EndUpdateCharacters(cp);
                     }

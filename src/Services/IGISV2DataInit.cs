@@ -8,7 +8,7 @@ namespace CyvaVia.Services
     /// </summary>
     public interface IGISV2DataInit
     {
-        List<string> Init(string k);
+        List<string> Init(string key);
     }
 
 

@@ -14,6 +14,6 @@ namespace CyvaVia.Interfaces.Services
         /// Returns the document store's error code and the stored file's id; either may be null.
         /// </summary>
         Task<(int? ErrorCode, int? FileId)> UploadFilesToAzure(List<FormFileLikeDTO> files, int unitId, int userId);
-        Task<FilesFolderListDTO> GetFolderById(int? unitId, int? userId, int fileId);
+        Task<FilesFolderListDTO> GetFolderById(int? unitId, int? userId, int folderId);
     }
 }
