@@ -353,7 +353,7 @@ namespace CyvaVia.Repositories
                 // Create HttpClient instance
                 using (var client = new HttpClient())
                 {
-                    // Step 1: Get JWT token by posting the username and password to the authenticate API
+                    // Get JWT token by posting the username and password to the authenticate API
                     using var tokenResponse = await client.PostAsync($"{apiUrl}/api/authorize/tokenBody", body).ConfigureAwait(false);
                     tokenResponse.EnsureSuccessStatusCode();
 
@@ -363,15 +363,15 @@ namespace CyvaVia.Repositories
 
                     if (!string.IsNullOrEmpty(token))
                     {
-                        // Step 2: Add the JWT token to the Authorization header for Bearer authentication
+                        // Add the JWT token to the Authorization header for Bearer authentication
                         client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
 
-                        // Step 3: Make a request to the GetGisData endpoint with the token
+                        // Make a request to the GetGisData endpoint with the token
                         string cif = unit.Company.Cif == "14146589" ? "4241222" : unit.Company.Cif;
                         var objectResponse = await client.GetAsync($"{apiUrl}/api/gis/{cif}/{cf}").ConfigureAwait(false);
                         objectResponse.EnsureSuccessStatusCode();
 
-                        // Step 4: Read the response
+                        // Read the response
                         string objectString = await objectResponse.Content.ReadAsStringAsync();
                         return objectString;
                     }

@@ -48,8 +48,8 @@ namespace CyvaVia.Repositories
                     // field id.
                     var dExtraFields = _db.ExtraFields.Include(x => x.Type).Where(x => x.GeometriesExtraFieldsValues.Any(s=>s.LayerId==l.Id)).ToList().ToDictionary(k => k.Id, v => v);
 
-                    // This constructor is expected to set Type, which line 67 checks to skip the
-                    // file path.
+                    // This constructor is expected to set Type, which the check below reads to
+                    // skip the file path.
                     xjson = new XGeoJson(l, geometries, dextraFieldsValues, dExtraFields);
                    
                 }
@@ -107,8 +107,8 @@ namespace CyvaVia.Repositories
                     if (l != null && xjson.Features.First().Properties.OBJECTID != null)
                     {
                         var layerId = l.Id;
-                        // Values are grouped by FileGeometryId as a string, because line 136 looks
-                        // them up by Convert.ToString(OBJECTID).
+                        // Values are grouped by FileGeometryId as a string, because the labelling
+                        // below looks them up by Convert.ToString(OBJECTID).
                         dextraFieldsValuesforFileGeometrys = _db.GeometriesExtraFieldsValues.Where(x => x.LayerId == layerId).Include(x => x.ExtraField).ThenInclude(x => x.Type).ToList().GroupBy(x => x.FileGeometryId).ToDictionary(k => k.Key, v => v.ToList());
 
                     }
@@ -161,9 +161,9 @@ namespace CyvaVia.Repositories
                                 var ff = dextraFieldsValuesforFileGeometrys[Convert.ToString(f.Properties.OBJECTID)] as List<GeometriesExtraFieldsValue>;
                                 Dictionary<string, object> dictionaryProperties = new Dictionary<string, object>();
                                 // Only JObject properties are copied into the new dictionary. For
-                                // any other property type the dictionary starts empty, so after
-                                // line 251 the feature carries only the extra field values and the
-                                // three Vector labels.
+                                // any other property type the dictionary starts empty, so once it
+                                // replaces the properties the feature carries only the extra field
+                                // values and the three Vector labels.
                                 if (f.Properties.GetType() == typeof(JObject))
                                 {
                                     foreach (var jp in f.Properties)

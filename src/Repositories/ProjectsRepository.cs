@@ -89,8 +89,8 @@ namespace CyvaVia.Repositories
                         .ThenInclude(l => l.Category)
                 .FirstOrDefaultAsync(p => p.Id == id); 
       
-            // When the project is not found, project is null and the whole chain yields null. Line
-            // 92 then turns that into an empty list.
+            // When the project is not found, project is null and the whole chain yields null. The
+            // return below then turns that into an empty list.
             var projectLayers = project?.ProjectsLayers!
                  .OrderBy(x => x.LayerOrder)
                  .Select(p => new ProjectLayerDTO(p))
