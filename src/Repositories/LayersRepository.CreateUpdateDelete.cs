@@ -81,9 +81,8 @@ namespace CyvaVia.Repositories
                         extraFieldDTO = await HandleLayerExtraFieldCreationAsync(layerExtraFieldDTO, extraFieldDTO);
                         await CreateLayerExtraFieldAsync(layer, layerExtraFieldDTO, extraFieldDTO);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        var exMessage = ex.Message;
                     }
                 }
             }
@@ -172,9 +171,8 @@ namespace CyvaVia.Repositories
                             await CreateLayerExtraFieldAsync(existingLayer, layerExtraFieldDTO, extraFieldDTO);
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        var exMessage = ex.Message;
                     }
                 }
                 await UpdateLayerExtraFieldsList(layerDTO.LayersExtraFields, existingLayer.Id);

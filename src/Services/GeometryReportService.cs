@@ -19,8 +19,7 @@ namespace CyvaVia.Services
 
         public Dictionary<string, byte[]> Print(GeometryReportReqDTO req)
         {
-            Dictionary<string, byte[]> stream = CreateOutputStream(req, "replace");
-            return stream;
+            return CreateOutputStream(req, "replace");
         }
 
         /// <summary>
