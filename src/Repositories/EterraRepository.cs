@@ -481,11 +481,11 @@ namespace CyvaVia.Repositories
                 else
                 {
                     int days = (DateTime.Now - unitEterra.LastUpdate).Days;
-                    bool nameEmpty = _db.EterraLands.Any(x => x.EterraUnitId == unitEterra.Id);
+                    bool hasParcels = _db.EterraLands.Any(x => x.EterraUnitId == unitEterra.Id);
                     // A stale cache (older than 10 days) or a unit with no parcels is refreshed in
                     // the background. The current request still uses the cached parcel without
                     // waiting.
-                    if (days > 10 || !nameEmpty)
+                    if (days > 10 || !hasParcels)
                     {
                         _ = Task.Run(() =>
                         {
