@@ -4,7 +4,6 @@ using NetTopologySuite.Features;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NetTopologySuite.Geometries;
 using PELVAVIOAuthenticatorDB.Models.User;
 
 namespace CyvaVia.Models
